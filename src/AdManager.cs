@@ -460,7 +460,7 @@ public class AdManager : MonoBehaviour
     /// </summary>
     /// <param name="_pos"></param>
     /// <param name="_show"></param>
-    public void ShowBanner( BANNER_POS _pos, bool _show )
+    public void ShowBanner( BANNER_POS _pos, bool _show = true )
     {
         if ( !IsAdActive() ) { return; }
 

@@ -929,7 +929,7 @@ public class CpuArtificialIntelligence : MonoBehaviour
             // サーブ構え位置の設定
             serveStandbyPos = myRacket.transform.position;
 
-            if (myRacket.ServePos == Racket.ServeType.RIGHT) {        // サーブ時 右
+            if (myRacket.ServePos == Racket.ServePosType.RIGHT) {        // サーブ時 右
                 serveStandbyPos.x += (courtSizeList[CPU_NO].size.x * 0.25f * myRacket.transform.forward.z);
             }
             else {                      // サーブ時 左
@@ -941,7 +941,7 @@ public class CpuArtificialIntelligence : MonoBehaviour
             
             // サーブターゲット位置の設定
             serveTargetPos = serveStandbyPos;
-            if (myRacket.ServePos == Racket.ServeType.RIGHT) {        //サーブ時 右
+            if (myRacket.ServePos == Racket.ServePosType.RIGHT) {        //サーブ時 右
                 serveTargetPos.x += (-(courtSizeList[PLAYER_NO].size.x * 0.25f * myRacket.transform.forward.z) + UnityEngine.Random.Range(-courtSizeList[PLAYER_NO].size.x * 0.25f, courtSizeList[PLAYER_NO].size.x * 0.25f) * strengthParameter.serveTargetRange.x);
 
                 int _aim = aiTacticsParameter.aimOutSideServePer;

@@ -29,7 +29,7 @@ public class EffectAreaNum : MonoBehaviourExtension {
     private CloseMethod closeMethod = null;
     public delegate void CloseMethod();
 
-    public void Show(CloseMethod _close_method)
+    public void Show(CloseMethod _close_method = null)
     {
         closeMethod = _close_method;
         textAreaNum.text = MainGameManager.Instance.SingleAreaNum.ToString();

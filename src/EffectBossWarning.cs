@@ -8,7 +8,7 @@ public class EffectBossWarning : MonoBehaviourExtension
 {
     private CloseMethod closeMethod = null;
     public delegate void CloseMethod();
-    public void Show(CloseMethod _close_method)
+    public void Show(CloseMethod _close_method = null)
     {
         closeMethod = _close_method;
         AudioManager.Instance.SePlay(AudioManager.SE_INDEX.SE_MAIN_BOSS_ALERT, false, 0, 0.5f);

@@ -120,7 +120,7 @@ public class GachaRacket : Racket
             return;
         }
 
-        if (playType == PlayType.Mine)
+        if (playType == PlayType.Player)
         {
             if (SingletonCustom<TouchHelper>.Instance.CheckTouchDown((TouchHelper.TouchType)(int)(racketNo)))
             {

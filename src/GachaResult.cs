@@ -475,13 +475,13 @@ public class GachaResult : MonoBehaviour {
 		iTween.ScaleTo(rareStar[0],iTween.Hash("x",1f,"y",1f,"time",0.4f,"islocal",true,"easetype",iTween.EaseType.linear));
 		yield return new WaitForSeconds(0.2f);
 
-		if( GameDataParams.GetRacketData(sceneGacha.GetRacketDataNum).rarity >= RacketListManager.RACKET_RARE.SR ) {
+		if( GameDataParams.GetRacketData(sceneGacha.GetRacketDataNum).rarity >= GameDataParams.Rarity.RARE ) {
 			rareStar[1].transform.localScale = new Vector3(10f ,10f,1f);
 			iTween.ScaleTo(rareStar[1],iTween.Hash("x",1f,"y",1f,"time",0.4f,"islocal",true,"easetype",iTween.EaseType.linear));
 		}
 		yield return new WaitForSeconds(0.2f);
 
-		if( GameDataParams.GetRacketData(sceneGacha.GetRacketDataNum).rarity >= RacketListManager.RACKET_RARE.SSR ) {
+		if( GameDataParams.GetRacketData(sceneGacha.GetRacketDataNum).rarity >= GameDataParams.Rarity.SUPER_RARE ) {
 			rareStar[2].transform.localScale = new Vector3(10f ,10f,1f);
 			iTween.ScaleTo(rareStar[2],iTween.Hash("x",1f,"y",1f,"time",0.4f,"islocal",true,"easetype",iTween.EaseType.linear));
 		}
@@ -935,13 +935,13 @@ public class GachaResult : MonoBehaviour {
 		iTween.ScaleTo(rareStar[0],iTween.Hash("x",1f,"y",1f,"time",0.4f,"islocal",true,"easetype",iTween.EaseType.linear));
 		yield return new WaitForSeconds(0.2f);
 
-		if( GameDataParams.GetRacketData(sceneGacha.GetRacketDataNumFive[_no]).rarity >= RacketListManager.RACKET_RARE.SR ) {
+		if( GameDataParams.GetRacketData(sceneGacha.GetRacketDataNumFive[_no]).rarity >= GameDataParams.Rarity.RARE ) {
 			rareStar[1].transform.localScale = new Vector3(10f ,10f,1f);
 			iTween.ScaleTo(rareStar[1],iTween.Hash("x",1f,"y",1f,"time",0.4f,"islocal",true,"easetype",iTween.EaseType.linear));
 		}
 		yield return new WaitForSeconds(0.2f);
 
-		if( GameDataParams.GetRacketData(sceneGacha.GetRacketDataNumFive[_no]).rarity >= RacketListManager.RACKET_RARE.SSR ) {
+		if( GameDataParams.GetRacketData(sceneGacha.GetRacketDataNumFive[_no]).rarity >= GameDataParams.Rarity.SUPER_RARE ) {
 			rareStar[2].transform.localScale = new Vector3(10f ,10f,1f);
 			iTween.ScaleTo(rareStar[2],iTween.Hash("x",1f,"y",1f,"time",0.4f,"islocal",true,"easetype",iTween.EaseType.linear));
 		}

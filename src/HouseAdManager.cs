@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using tk2dGeneratedMinigameSpace;
 
 /// <summary>
 /// 自社アプリ宣伝用

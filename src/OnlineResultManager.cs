@@ -85,7 +85,7 @@ public class OnlineResultManager : MonoBehaviour
 		int networkResult = GameSaveData.GetNetworkResult();
 		Debug.Log( "win..:" +GameSaveData.GetNetworkResult());
 		Debug.Break();
-		if ( networkResult == GARLARIA.MRM.MAIN_PLAYER_RACKET_NO )
+		if ( networkResult == CAC.MRM.MAIN_PLAYER_RACKET_NO )
 		{
 			resultSprite.SetSprite( "text_win" );
 			PlayerPrefs.SetInt("DEFINE_BATTLE_RESULT", 0);

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using GoogleMobileAds.Api;
 using TMPro;
-using CAC;
 
 /// <summary>
 /// ポーズ画面を制御するクラス

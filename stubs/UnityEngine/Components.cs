@@ -154,19 +154,24 @@ namespace UnityEngine {
     public int pixelWidth => Screen.width;
     public int pixelHeight => Screen.height;
     public void Render() { }
-    // An orthographic camera looking along +Z: world units to pixels by the camera's size.
+    // The camera looks along its +Z: pixels from the centre of the screen, by the orthographic size
+    // or by the vertical field of view.
+    float PixelsPerUnitAt(float depth) =>
+      Screen.height / (2f * (orthographic ? orthographicSize : depth * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad)));
     public Vector3 WorldToScreenPoint(Vector3 p) {
-      Vector3 local = transform.InverseTransformPoint(p);
-      float unit = Screen.height / (2f * orthographicSize);
+      Vector3 local = Quaternion.Inverse(transform.rotation) * (p - transform.position);
+      float unit = PixelsPerUnitAt(local.z);
       return new Vector3(Screen.width / 2f + local.x * unit, Screen.height / 2f + local.y * unit, local.z);
     }
     public Vector3 ScreenToWorldPoint(Vector3 p) {
-      float unit = Screen.height / (2f * orthographicSize);
-      return transform.TransformPoint(new Vector3((p.x - Screen.width / 2f) / unit, (p.y - Screen.height / 2f) / unit, p.z));
+      float unit = PixelsPerUnitAt(p.z);
+      return transform.position + transform.rotation * new Vector3((p.x - Screen.width / 2f) / unit, (p.y - Screen.height / 2f) / unit, p.z);
     }
     public Vector3 WorldToViewportPoint(Vector3 p) { Vector3 s = WorldToScreenPoint(p); return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z); }
     public Vector3 ViewportToWorldPoint(Vector3 p) => ScreenToWorldPoint(new Vector3(p.x * Screen.width, p.y * Screen.height, p.z));
-    public Ray ScreenPointToRay(Vector3 p) => new Ray(ScreenToWorldPoint(new Vector3(p.x, p.y, 0)), transform.forward);
+    public Ray ScreenPointToRay(Vector3 p) => orthographic
+      ? new Ray(ScreenToWorldPoint(new Vector3(p.x, p.y, 0)), transform.forward)
+      : new Ray(transform.position, ScreenToWorldPoint(new Vector3(p.x, p.y, 1f)) - transform.position);
   }
 
   public class Light : Behaviour {
@@ -178,7 +183,9 @@ namespace UnityEngine {
   public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
   public enum TextAlignment { Left, Center, Right }
   public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
-  public class Font : Object { }
+  public struct CharacterInfo { public int index; public int advance; [Obsolete] public float width; }
+  // No glyphs are loaded: a font finds no character's measures.
+  public class Font : Object { public bool GetCharacterInfo(char ch, out CharacterInfo info) { info = default; return false; } }
 
   public class TextMesh : Component {
     public string text { get; set; } = "";
@@ -196,38 +203,50 @@ namespace UnityEngine {
   public enum ParticleSystemStopBehavior { StopEmittingAndClear, StopEmitting }
   public enum ParticleSystemSimulationSpace { Local, World, Custom }
 
-  public struct ParticleSystemMinMaxCurve {
-    public float constant { get; set; }
-    public float constantMin { get; set; }
-    public float constantMax { get; set; }
-    public ParticleSystemMinMaxCurve(float constant) : this() { this.constant = constantMin = constantMax = constant; }
-    public static implicit operator ParticleSystemMinMaxCurve(float constant) => new ParticleSystemMinMaxCurve(constant);
-  }
-  public struct ParticleSystemMinMaxGradient {
-    public Color color { get; set; }
-    public ParticleSystemMinMaxGradient(Color color) : this() { this.color = color; }
-    public static implicit operator ParticleSystemMinMaxGradient(Color color) => new ParticleSystemMinMaxGradient(color);
-  }
+  public enum ParticleSystemGradientMode { Color, Gradient, TwoColors, TwoGradients, RandomColor }
 
   public class ParticleSystem : Component {
     bool playing;
+    public struct MinMaxCurve {
+      public float constant { get; set; }
+      public float constantMin { get; set; }
+      public float constantMax { get; set; }
+      public MinMaxCurve(float constant) : this() { this.constant = constantMin = constantMax = constant; }
+      public static implicit operator MinMaxCurve(float constant) => new MinMaxCurve(constant);
+    }
+    public struct MinMaxGradient {
+      public ParticleSystemGradientMode mode { get; set; }
+      public Color color { get; set; }
+      public Color colorMin { get; set; }
+      public Color colorMax { get; set; }
+      public MinMaxGradient(Color color) : this() { this.color = color; }
+      public static implicit operator MinMaxGradient(Color color) => new MinMaxGradient(color);
+    }
+    public struct Particle {
+      public Vector3 position { get; set; }
+      public float remainingLifetime { get; set; }
+      public float startLifetime { get; set; }
+    }
     public class MainModule {
-      public ParticleSystemMinMaxGradient startColor { get; set; } = Color.white;
-      public ParticleSystemMinMaxCurve startSize { get; set; } = 1f;
-      public ParticleSystemMinMaxCurve startSpeed { get; set; } = 5f;
-      public ParticleSystemMinMaxCurve startLifetime { get; set; } = 5f;
-      public ParticleSystemMinMaxCurve startRotation { get; set; }
-      public ParticleSystemMinMaxCurve gravityModifier { get; set; }
+      public MinMaxGradient startColor { get; set; } = Color.white;
+      public MinMaxCurve startSize { get; set; } = 1f;
+      public MinMaxCurve startSpeed { get; set; } = 5f;
+      public MinMaxCurve startLifetime { get; set; } = 5f;
+      public MinMaxCurve startRotation { get; set; }
+      public MinMaxCurve gravityModifier { get; set; }
       public float duration { get; set; } = 5f;
       public float simulationSpeed { get; set; } = 1f;
       public bool loop { get; set; } = true;
       public bool playOnAwake { get; set; } = true;
       public ParticleSystemSimulationSpace simulationSpace { get; set; }
+      public MinMaxCurve startDelay { get; set; }
       public float startDelayMultiplier { get; set; }
+      public float startLifetimeMultiplier { get => startLifetime.constant; set => startLifetime = value; }
+      public float gravityModifierMultiplier { get => gravityModifier.constant; set => gravityModifier = value; }
     }
     public class EmissionModule {
       public bool enabled { get; set; } = true;
-      public ParticleSystemMinMaxCurve rateOverTime { get; set; } = 10f;
+      public MinMaxCurve rateOverTime { get; set; } = 10f;
     }
     public class ShapeModule { public float radius { get; set; } = 1f; public Vector3 scale { get; set; } = Vector3.one; }
     MainModule mainModule = new MainModule();
@@ -240,7 +259,11 @@ namespace UnityEngine {
     public bool isStopped => !playing;
     public bool isPaused { get; private set; }
     public bool IsAlive(bool withChildren = true) => playing;
+    // No particles are simulated, so there are none to read or change.
     public int particleCount => 0;
+    public int GetParticles(Particle[] particles) => 0;
+    public void SetParticles(Particle[] particles, int size) { }
+    public float gravityModifier { get => mainModule.gravityModifier.constant; set => mainModule.gravityModifier = value; }
     public float time { get; set; }
     public Color startColor { get => mainModule.startColor.color; set => mainModule.startColor = value; }
     public float startSize { get => mainModule.startSize.constant; set => mainModule.startSize = value; }
@@ -365,6 +388,7 @@ namespace UnityEngine {
     }
     public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) => AddForce(new Vector3(x, y, z), mode);
     public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { if (!isKinematic) angularVelocity += torque; }
+    public void AddRelativeTorque(float x, float y, float z, ForceMode mode = ForceMode.Force) => AddTorque(transform.TransformDirection(new Vector3(x, y, z)), mode);
     public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) => AddForce(transform.TransformDirection(force), mode);
     public void Sleep() { velocity = angularVelocity = Vector3.zero; }
     public void WakeUp() { }
@@ -385,6 +409,8 @@ namespace UnityEngine {
   public class BoxCollider : Collider { public Vector3 center { get; set; } public Vector3 size { get; set; } = Vector3.one; }
   public class SphereCollider : Collider { public Vector3 center { get; set; } public float radius { get; set; } = 0.5f; }
   public class CapsuleCollider : Collider { public Vector3 center { get; set; } public float radius { get; set; } = 0.5f; public float height { get; set; } = 2f; }
+  public class Collider2D : Behaviour { public bool isTrigger { get; set; } public Vector2 offset { get; set; } }
+  public class BoxCollider2D : Collider2D { public Vector2 size { get; set; } = Vector2.one; }
   public class MeshCollider : Collider { public Mesh sharedMesh { get; set; } public bool convex { get; set; } }
 
   public struct ContactPoint {
@@ -469,6 +495,12 @@ namespace UnityEngine {
     public float scaleFactor { get; set; } = 1f;
     public string sortingLayerName { get; set; }
     public bool overrideSorting { get; set; }
+    public bool pixelPerfect { get; set; }
+  }
+
+  public static class RectTransformUtility {
+    public static Ray ScreenPointToRay(Camera cam, Vector2 screenPos) =>
+      cam != null ? cam.ScreenPointToRay(screenPos) : new Ray(new Vector3(screenPos.x, screenPos.y, 0), Vector3.forward);
   }
   public class CanvasGroup : Behaviour {
     public float alpha { get; set; } = 1f;

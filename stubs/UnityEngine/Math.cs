@@ -59,6 +59,7 @@ namespace UnityEngine {
     }
     public void Set(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
     public void Normalize() { this = Normalize(this); }
+    public void Scale(Vector3 s) { x *= s.x; y *= s.y; z *= s.z; }
     public static Vector3 Normalize(Vector3 v) { float m = v.magnitude; return m > 1e-5f ? v / m : zero; }
     public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
     public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
@@ -350,9 +351,16 @@ namespace UnityEngine {
     public int value;
     public static implicit operator int(LayerMask m) => m.value;
     public static implicit operator LayerMask(int v) => new LayerMask { value = v };
-    // Layer names are set in the editor's project settings; the built-in ones answer here.
-    static readonly string[] Names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
-    public static int NameToLayer(string name) => Array.IndexOf(Names, name);
+    // Layer names are set in the editor's project settings, which are not here: past the built-in
+    // ones, each new name asked for takes the next free layer, and keeps it.
+    static readonly System.Collections.Generic.List<string> Names =
+      new System.Collections.Generic.List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "" };
+    public static int NameToLayer(string name) {
+      if (string.IsNullOrEmpty(name)) return -1;
+      if (!Names.Contains(name)) { if (Names.Count >= 32) return -1; Names.Add(name); }
+      return Names.IndexOf(name);
+    }
+    public static string LayerToName(int layer) => layer >= 0 && layer < Names.Count ? Names[layer] : "";
     public static int GetMask(params string[] names) { int m = 0; foreach (var n in names) { int l = NameToLayer(n); if (l >= 0) m |= 1 << l; } return m; }
   }
 

@@ -82,6 +82,10 @@ namespace UnityEngine {
 
     static GameObject CopyTree(GameObject src, Dictionary<Object, Object> map) {
       var go = new GameObject(src.name, false);
+      if (src.transform is RectTransform sr) {
+        var rt = go.AddComponent<RectTransform>();
+        rt.sizeDelta = sr.sizeDelta; rt.anchorMin = sr.anchorMin; rt.anchorMax = sr.anchorMax; rt.pivot = sr.pivot;
+      }
       go.tag = src.tag; go.layer = src.layer; go.SetActiveRaw(src.activeSelf);
       map[src] = go;
       Transform st = src.transform, dt = go.transform;
@@ -89,7 +93,7 @@ namespace UnityEngine {
       map[st] = dt;
       foreach (var c in src.components) {
         if (c is Transform) continue;
-        var copy = (Component)c.MemberwiseClone();
+        var copy = CopyComponent(c);
         copy.ResetCopy(go);
         go.components.Add(copy);
         map[c] = copy;
@@ -101,26 +105,63 @@ namespace UnityEngine {
       return go;
     }
 
+    // The engine's own components are copied whole. A script is made new (its field initializers
+    // run) and gets the values of its serialized fields only: public or [SerializeField], of a type
+    // the engine stores; events, dictionaries and other run-time state start afresh.
+    static Component CopyComponent(Component c) {
+      Type type = c.GetType();
+      if (type.Assembly == typeof(Object).Assembly) return (Component)c.MemberwiseClone();
+      var copy = (Component)Activator.CreateInstance(type, true);
+      if (c is Behaviour b) ((Behaviour)copy).enabled = b.enabled;
+      for (Type t = type; t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+        foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+          if (IsSerialized(f)) f.SetValue(copy, f.GetValue(c));
+      return copy;
+    }
+
+    static bool IsSerialized(FieldInfo f) =>
+      !f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && IsStored(f.FieldType);
+
+    static bool IsStored(Type t) {
+      if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
+      if (t.IsArray) return t.GetArrayRank() == 1 && IsStored(t.GetElementType());
+      if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return IsStored(t.GetGenericArguments()[0]);
+      if (typeof(Delegate).IsAssignableFrom(t) || t.IsInterface || t.IsAbstract) return false;
+      if (t.Assembly == typeof(Object).Assembly) return true;
+      return t.IsDefined(typeof(SerializableAttribute), false) && t.Assembly != typeof(object).Assembly;
+    }
+
+    // Points the copied scripts' serialized references into the copied tree, and gives each copy its
+    // own arrays, lists and serializable class values.
     static void RemapFields(Component c, Dictionary<Object, Object> map) {
-      for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType) {
-        if (t.Assembly == typeof(Object).Assembly && t != c.GetType()) break;
-        foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-          object v = f.GetValue(c);
-          if (v is Object o) { if (map.TryGetValue(o, out var n)) f.SetValue(c, n); }
-          else if (v is Array a && !f.IsInitOnly) {
-            var copy = (Array)a.Clone();
-            for (int i = 0; i < copy.Length; i++)
-              if (copy.GetValue(i) is Object e && map.TryGetValue(e, out var n)) copy.SetValue(n, i);
-            f.SetValue(c, copy);
-          }
-          else if (v is IList list && v.GetType().IsGenericType && !f.IsInitOnly &&
-                   typeof(Object).IsAssignableFrom(v.GetType().GetGenericArguments()[0])) {
-            var copy = (IList)Activator.CreateInstance(v.GetType());
-            foreach (var e in list) copy.Add(e is Object eo && map.TryGetValue(eo, out var n) ? n : e);
-            f.SetValue(c, copy);
-          }
+      for (Type t = c.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+        foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+          if (IsSerialized(f)) f.SetValue(c, CopyValue(f.GetValue(c), map));
+    }
+
+    static object CopyValue(object v, Dictionary<Object, Object> map) {
+      switch (v) {
+        case null: return null;
+        case Object o: return map.TryGetValue(o, out var n) ? n : o;
+        case string _: return v;
+        case Array a: {
+          var copy = (Array)a.Clone();
+          for (int i = 0; i < copy.Length; i++) copy.SetValue(CopyValue(copy.GetValue(i), map), i);
+          return copy;
+        }
+        case IList list when v.GetType().IsGenericType: {
+          var copy = (IList)Activator.CreateInstance(v.GetType());
+          foreach (var e in list) copy.Add(CopyValue(e, map));
+          return copy;
         }
       }
+      Type t = v.GetType();
+      if (t.IsPrimitive || t.IsEnum || t.Assembly == typeof(Object).Assembly) return v;
+      object copyObj = t.IsValueType ? v : t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+        ? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
+      foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+        if (IsSerialized(f)) f.SetValue(copyObj, CopyValue(f.GetValue(v), map));
+      return copyObj;
     }
 
     public static void Destroy(Object obj) => Destroy(obj, 0f);
@@ -137,7 +178,7 @@ namespace UnityEngine {
 
   public sealed class GameObject : Object {
     internal readonly List<Component> components = new List<Component>();
-    readonly Transform trans;
+    Transform trans;
     bool isActive = true;
     internal bool inScene;
     public string tag = "Untagged";
@@ -182,6 +223,7 @@ namespace UnityEngine {
 
     public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
     public Component AddComponent(Type type) {
+      if (type == typeof(RectTransform) && !(trans is RectTransform)) trans = trans.BecomeRect();
       if (typeof(Transform).IsAssignableFrom(type)) return trans;
       var c = (Component)Activator.CreateInstance(type, true);
       c.Attach(this);
@@ -460,5 +502,18 @@ namespace UnityEngine {
     public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
     public void DetachChildren() { foreach (var c in children.ToArray()) c.SetParent(null); }
     public void SetPositionAndRotation(Vector3 pos, Quaternion rot) { position = pos; rotation = rot; }
+
+    // A UI object's transform is a RectTransform: it takes this one's place, values and children.
+    internal RectTransform BecomeRect() {
+      var r = new RectTransform { localPosition = localPosition, localRotation = localRotation, localScale = localScale };
+      r.Attach(gameObject);
+      gameObject.components[gameObject.components.IndexOf(this)] = r;
+      r.parentTransform = parentTransform;
+      if (parentTransform != null) parentTransform.children[parentTransform.children.IndexOf(this)] = r;
+      foreach (var c in children) { c.parentTransform = r; r.children.Add(c); }
+      children.Clear();
+      destroyed = true;
+      return r;
+    }
   }
 }
