@@ -21,22 +21,8 @@ public abstract class SceneTest : IDisposable {
 
   protected static T Add<T>(GameObject go) where T : Component => go.AddComponent<T>();
 
-  // Sets a field as the scene file would, private or inherited.
-  protected static void Set(object target, string field, object value) {
-    for (Type t = target.GetType(); t != null; t = t.BaseType) {
-      var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-      if (f != null) { f.SetValue(target, value); return; }
-    }
-    throw new MissingFieldException(target.GetType().Name, field);
-  }
-
-  protected static object Get(object target, string field) {
-    for (Type t = target.GetType(); t != null; t = t.BaseType) {
-      var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-      if (f != null) return f.GetValue(target);
-    }
-    throw new MissingFieldException(target.GetType().Name, field);
-  }
+  protected static void Set(object target, string field, object value) => UnityEngine.Scene.Set(target, field, value);
+  protected static object Get(object target, string field) => UnityEngine.Scene.Get(target, field);
 
   // Calls a method as a tap or the engine would, private or not.
   protected static object Call(object target, string method, params object[] args) {

@@ -187,6 +187,7 @@ namespace UnityEngine {
   // No glyphs are loaded: a font finds no character's measures.
   public class Font : Object { public bool GetCharacterInfo(char ch, out CharacterInfo info) { info = default; return false; } }
 
+  [RequireComponent(typeof(MeshRenderer))]
   public class TextMesh : Component {
     public string text { get; set; } = "";
     public Color color { get; set; } = Color.white;
@@ -205,6 +206,7 @@ namespace UnityEngine {
 
   public enum ParticleSystemGradientMode { Color, Gradient, TwoColors, TwoGradients, RandomColor }
 
+  [RequireComponent(typeof(ParticleSystemRenderer))]
   public class ParticleSystem : Component {
     bool playing;
     public struct MinMaxCurve {

@@ -242,6 +242,8 @@ namespace UnityEngine {
     public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
     public T[] GetComponents<T>() => components.Where(c => !c.destroyed && c is T).Cast<T>().ToArray();
     public Component[] GetComponents(Type type) => components.Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray();
+    public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) =>
+      Subtree(includeInactive).SelectMany(g => g.GetComponents(type)).ToArray();
 
     internal IEnumerable<GameObject> Subtree(bool includeInactive) {
       if (!includeInactive && !activeInHierarchy) yield break;

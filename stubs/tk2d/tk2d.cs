@@ -20,6 +20,7 @@ public class tk2dSpriteCollectionData : MonoBehaviour {
   }
 }
 
+[RequireComponent(typeof(MeshRenderer))]
 public class tk2dBaseSprite : MonoBehaviour {
   public tk2dSpriteCollectionData Collection;
   public int spriteId;
@@ -62,6 +63,7 @@ public class tk2dTiledSprite : tk2dBaseSprite { }
 
 public class tk2dClippedSprite : tk2dBaseSprite { }
 
+[RequireComponent(typeof(MeshRenderer))]
 public class tk2dTextMesh : MonoBehaviour {
   public string text = "";
   public Color color = Color.white;
