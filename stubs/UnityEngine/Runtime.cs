@@ -1,8 +1,7 @@
 // Stand-in for the Unity engine's services: Time, PlayerPrefs (in memory), Application (OpenURL
 // records the address), Screen, Input (keys and touches set by the example or a test),
 // Resources.Load (a blank object named as asked, or an asset handed in with Resources.Add),
-// Debug, Random (seedable), Physics (gravity kept; no simulation, so casts hit nothing), the
-// yield instructions and the inspector attributes.
+// Debug, Random (seedable), the yield instructions and the inspector attributes.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -199,33 +198,6 @@ namespace UnityEngine {
       get { Vector2 v; do v = new Vector2(Range(-1f, 1f), Range(-1f, 1f)); while (v.sqrMagnitude > 1f); return v; }
     }
     public static Quaternion rotation => Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f));
-  }
-
-  public struct RaycastHit {
-    public Vector3 point { get; set; }
-    public Vector3 normal { get; set; }
-    public float distance { get; set; }
-    public Collider collider { get; set; }
-    public Transform transform => collider?.transform;
-    public Rigidbody rigidbody => collider?.attachedRigidbody;
-  }
-
-  public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
-
-  // No physics world is simulated: gravity is kept for the scripts that read it, and the
-  // casts and overlaps find nothing.
-  public static class Physics {
-    public static Vector3 gravity { get; set; } = new Vector3(0, -9.81f, 0);
-    public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = -1) => false;
-    public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance = Mathf.Infinity, int layerMask = -1, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) { hit = default; return false; }
-    public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance = Mathf.Infinity, int layerMask = -1) { hit = default; return false; }
-    public static bool BoxCast(Vector3 center, Vector3 halfExtents, Vector3 direction, out RaycastHit hit, Quaternion orientation, float maxDistance = Mathf.Infinity, int layerMask = -1, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) { hit = default; return false; }
-    public static bool BoxCast(Vector3 center, Vector3 halfExtents, Vector3 direction, out RaycastHit hit) { hit = default; return false; }
-    public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hit, float maxDistance = Mathf.Infinity, int layerMask = -1, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) { hit = default; return false; }
-    public static bool SphereCast(Ray ray, float radius, out RaycastHit hit, float maxDistance = Mathf.Infinity, int layerMask = -1) { hit = default; return false; }
-    public static bool CheckBox(Vector3 center, Vector3 halfExtents, Quaternion orientation = default, int layermask = -1, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) => false;
-    public static bool CheckSphere(Vector3 position, float radius, int layerMask = -1) => false;
-    public static void IgnoreCollision(Collider a, Collider b, bool ignore = true) { }
   }
 
   public class YieldInstruction { }
