@@ -368,6 +368,7 @@ public class Scene_Gacha : StateBaseClass
         //ゲーム中なら何もしない
         if (StateType == STATE_TYPE.GAME)
             return;
+        isCanReturn = false;
 
         StateType = STATE_TYPE.GAME;
         fade.FadeIn(0.5f, 0.2f, () =>
@@ -401,6 +402,7 @@ public class Scene_Gacha : StateBaseClass
         //ゲーム中なら何もしない
         if (StateType == STATE_TYPE.GAME)
             return;
+        isCanReturn = false;
 
         StateType = STATE_TYPE.GAME;
         fade.FadeIn(0.5f, 0.2f, () =>
