@@ -48,6 +48,8 @@ public class GachaTests : SceneTest {
     Set(result, "rareStar", new[] { Make("Star1", result.transform), Make("Star2", result.transform), Make("Star3", result.transform) });
     // The ball is on the layer the racket checks; it is tossed from across the table.
     var ball = (GachaBall)Get(gacha, "ball");
+    ball.Rigid = ball.gameObject.AddComponent<Rigidbody>();
+    ((GachaBallToss)Get(gacha, "ballToss")).Rigid = ball.Rigid;
     ball.gameObject.AddComponent<MeshRenderer>();
     ball.gameObject.AddComponent<SphereCollider>().radius = 0.01f;
     ball.gameObject.layer = LayerMask.NameToLayer("Ball");
