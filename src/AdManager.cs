@@ -385,6 +385,7 @@ public class AdManager : MonoBehaviour
             Tapjoy.OnVideoError += HandleVideoError;
             Tapjoy.OnVideoComplete += HandleVideoComplete;
 
+            TapjoyUnity.Tapjoy.Connect(); // 接続開始（失敗時はHandleConnectFailureで再接続）
 
             #endregion
 

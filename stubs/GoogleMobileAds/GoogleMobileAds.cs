@@ -33,9 +33,12 @@ namespace GoogleMobileAds.Api {
     public BannerView(string adUnitId, AdSize adSize, AdPosition position) {
       AdUnitId = adUnitId; Size = adSize; Position = position;
     }
-    // A loaded banner appears, as in the SDK; the callers hide it if they don't want it yet.
+    bool loaded;
+    // The first loaded ad appears, as in the SDK (the callers hide it if they don't want it yet);
+    // a later load keeps it shown or hidden.
     public void LoadAd(AdRequest request) {
-      IsShown = true;
+      if (!loaded) IsShown = true;
+      loaded = true;
       OnAdLoaded?.Invoke(this, EventArgs.Empty);
     }
     public void Show() => IsShown = true;
