@@ -589,6 +589,13 @@ public class GameSaveData {
 	}
 
 	/// <summary>
+	/// 連続優勝回数
+	/// </summary>
+	public static int GetTournamentContinuityVictoryNum(TournamentType _type) {
+		return PlayerPrefs.GetInt(Key(DEFINE_TOURNAMENT_CONTINUITY_VICTORY_NUM, (int)ConvertTournamentType(_type)), 0);
+	}
+
+	/// <summary>
 	/// 連続優勝回数を増やす
 	/// </summary>
 	public static void AddTournamentContinuityVictoryNum(int _num, TournamentType _type, bool _isSave = false) {

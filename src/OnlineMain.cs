@@ -23,8 +23,8 @@ public class OnlineMain : MonoBehaviour
 
     private const string PREF_DAY_BATTLE_NUM = "DEFINE_DAY_BATTLE_NUM";
     private const string PREF_DAY_BATTLE_DATE = "DEFINE_DAY_BATTLE_DATE";
-    // 対戦に出て結果をまだ送っていない
-    private const string PREF_BATTLE_NOW = "DEFINE_BATTLE_NOW";
+    // 対戦に出て結果をまだ送っていない（タイトルに戻ると 0 になる）
+    private const string PREF_BATTLE_NOW = "DEFINE_BATTLE";
     // 対戦結果（0:勝ち 1:負け。リザルトが書く）
     private const string PREF_BATTLE_RESULT = "DEFINE_BATTLE_RESULT";
 
@@ -193,7 +193,7 @@ public class OnlineMain : MonoBehaviour
         }
         checkAchieveFlg = true;
 
-        OnlineUserData.OpenAchieve(sceneOnline.myData.win, sceneOnline.myData.win + sceneOnline.myData.lose + sceneOnline.myData.draw);
+        OnlineUserData.OpenAchieve(SingletonCustom<NiftyNetwork>.Instance.myData);
     }
 
     /// <summary>

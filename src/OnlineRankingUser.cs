@@ -96,13 +96,13 @@ public class OnlineRankingUser : MonoBehaviour
 
 		showOkFlg = false;
 
-		if(OnlineUserData.AchiveList.Length <= user.achieve1)
+		if(OnlineUserData.AchiveList.GetLength(0) <= user.achieve1)
 		{
 			user.achieve1 = OnlineUserData.CheckDefaultAchieveWinNum( user.battleWin);
 			user.achieve2 = 0;
 			user.achieveLink = 0;
 		}
-		if(OnlineUserData.AchiveList.Length <= user.achieve2)
+		if(OnlineUserData.AchiveList.GetLength(0) <= user.achieve2)
 		{
 			user.achieve1 = OnlineUserData.CheckDefaultAchieveWinNum( user.battleWin);
 			user.achieve2 = 0;
