@@ -63,7 +63,10 @@ namespace UnityEngine {
     public static void Quit() => QuitRequested = true;
     [Obsolete] public static void LoadLevel(int index) { }
     [Obsolete] public static void LoadLevel(string name) { }
-    internal static void Reset() { OpenedURLs.Clear(); QuitRequested = false; }
+    internal static void Reset() {
+      OpenedURLs.Clear(); QuitRequested = false;
+      platform = RuntimePlatform.Android; internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+    }
   }
 
   public enum SystemLanguage { English = 10, Japanese = 22, Korean = 23 }
