@@ -373,7 +373,7 @@ public class Scene_AreaSelect : MonoBehaviour
     private void StartCallBack() {
         // The tutorial flag picks the next scene; both branches use the same out fade and extra
         // arguments.
-        if( GameSaveData.GetTutorial() )
+        if( !GameSaveData.GetTutorial() )
         {
             SingletonCustom<SceneManager>.Instance.NextScene
             (

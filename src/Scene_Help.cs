@@ -103,7 +103,7 @@ public class Scene_Help : SingletonCustom<Scene_Help>
             return;
 
         spriteRenderer.gameObject.SetActive(false);
-        mSelectedIconList[mHelpNo].SetActive(false);
+        mSelectedIconList[Mathf.Min(mHelpNo, mSelectedIconList.Length - 1)].SetActive(false);
         mReturnButton.SetActive(false);
         mBackGround.SetActive(false);
         mSelectedIcon.SetActive(false);

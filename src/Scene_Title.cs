@@ -515,7 +515,7 @@ public class Scene_Title : MonoBehaviour
 
 			return;
 		}
-        SingletonCustom<Scene_Help>.Instance.ShowHelp(ClickSingle);
+        SingletonCustom<Scene_Help>.Instance.ShowHelp(ClickSingle, true);
 		SingletonCustom<AudioManager>.Instance.SePlay(AudioManager.SE_INDEX.BUTTON_COMMON);
 	}
 
@@ -572,7 +572,7 @@ public class Scene_Title : MonoBehaviour
 
 			return;
 		}
-		SingletonCustom<Scene_Help>.Instance.ShowHelp(ClickMulti);
+		SingletonCustom<Scene_Help>.Instance.ShowHelp(ClickMulti, true);
 		SingletonCustom<AudioManager>.Instance.SePlay(AudioManager.SE_INDEX.BUTTON_COMMON);
     }
     void ClickMulti()
@@ -606,7 +606,7 @@ public class Scene_Title : MonoBehaviour
 
 			return;
 		}
-		SingletonCustom<Scene_Help>.Instance.ShowHelp(ClickEvent);
+		SingletonCustom<Scene_Help>.Instance.ShowHelp(ClickEvent, true);
 		SingletonCustom<AudioManager>.Instance.SePlay(AudioManager.SE_INDEX.BUTTON_COMMON);
 	}
 
@@ -643,7 +643,7 @@ public class Scene_Title : MonoBehaviour
 
 			return;
 		}
-		SingletonCustom<Scene_Help>.Instance.ShowHelp(ClickGacha);
+		SingletonCustom<Scene_Help>.Instance.ShowHelp(ClickGacha, true);
 		SingletonCustom<AudioManager>.Instance.SePlay(AudioManager.SE_INDEX.BUTTON_COMMON);
     }
     void ClickGacha()
@@ -660,7 +660,7 @@ public class Scene_Title : MonoBehaviour
 
 			return;
 		}
-		SingletonCustom<Scene_Help>.Instance.ShowHelp(ClickPleasure);
+		SingletonCustom<Scene_Help>.Instance.ShowHelp(ClickPleasure, true);
 		SingletonCustom<AudioManager>.Instance.SePlay(AudioManager.SE_INDEX.BUTTON_COMMON);
     }
 
