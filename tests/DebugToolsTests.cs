@@ -33,4 +33,31 @@ public class DebugToolsTests : SceneTest {
     Step();
     Assert.Equal("通信失敗：ON", text.text);
   }
+
+  // The debug-only parts: a DebugObject stays in the scene, the points debug button pays and the
+  // FPS tool shows only while debug is on.
+  [Theory]
+  [InlineData(false)]
+  [InlineData(true)]
+  public void DebugPartsStayOutWhileDebugIsOff(bool _debug) {
+    var scene = FirstScene.Build();
+    Engine.StepUntil(() => Time.frameCount > 1 && !scene.GetFadeFlg(), 300);
+    DebugManager.Instance.SetDebug(_debug);
+    var button = Make("DebugButton");
+    Add<DebugObject>(button);
+    button.SetActive(true);
+    Assert.Equal(_debug, button.activeSelf);
+    var points = Scene.Create<HavePointDisplay>("HavePoint");
+    points.gameObject.SetActive(true);
+    points.ClickDebug();
+    Assert.Equal(_debug ? 5000 : 0, GameSaveData.GetHavePoint());
+    Assert.Equal(_debug, SingletonCustom<DM>.Instance.IsOpen());
+    var tool = Scene.Create<DebugTool>("DebugTool");
+    tool.mDebugTool = _debug;
+    tool.gameObject.SetActive(true);
+    Step(40);
+    Assert.Equal(_debug, tool.gameObject.activeSelf);
+    Assert.Equal(_debug, tool.mFPS.text.StartsWith("FPS : "));
+    NoScriptErrors();
+  }
 }
