@@ -14,17 +14,39 @@ public static class FirstScene {
     Scene.Create<TouchManager>("TouchManager", root.transform);
     Scene.Create<TouchHelper>("TouchHelper", root.transform);
     Scene.Create<NiftyNetwork>("NiftyNetwork", root.transform);
-    Scene.Create<AdManager>("AdManager", root.transform);
-    Scene.Create<HouseAdManager>("HouseAdManager", root.transform);
+    var ads = Scene.Create<AdManager>("AdManager", root.transform);
+    ads.imNativeAdParam_0.adObj = NativeAd("NativeAd0", ads.transform);
+    ads.imNativeAdParam_1.adObj = NativeAd("NativeAd1", ads.transform);
+    ads.imNativeAdParam_2.adObj = NativeAd("NativeAd2", ads.transform);
+    var house = Scene.Create<HouseAdManager>("HouseAdManager", root.transform);
+    house.adObj = NativeAd("HouseNativeAd", house.transform);
+    // The house apps the scene lists, one for each HouseAdType (placeholders: the apps' names,
+    // store ids and art are the scene's and are not here).
+    house.appDataList = new HouseAdManager.AppData[(int)HouseAdManager.HouseAdType.MAX];
+    for (int i = 0; i < house.appDataList.Length; i++)
+      house.appDataList[i] = new HouseAdManager.AppData("app" + i, "", "app" + i, "", new Texture2D(1, 1) { name = "icon" + i }, new Texture2D(1, 1), "", true);
     Scene.Create<CharacterManager>("CharacterManager", root.transform);
     var help = Scene.Create<Scene_Help>("Scene_Help", root.transform);
     foreach (var hidden in new[] { "mBackGround", "mSelectedIcon", "mReturnButton" }) ((GameObject)Scene.Get(help, hidden)).SetActive(false);
     ((SpriteRenderer)Scene.Get(help, "spriteRenderer")).gameObject.SetActive(false);
     Scene.Create<PointGetProduction>("PointGetProduction", root.transform);
+    var points = Scene.Create<PointGetManager>("PointGetManager", root.transform);
+    ((GameObject)Scene.Get(points, "mDialogAnchor")).SetActive(false);
+    ((GameObject)Scene.Get(points, "mTouchBlock")).SetActive(false);
+    Scene.Create<TenjinManager>("TenjinManager", root.transform);
     Scene.Create<ScreenShotManager>("ScreenShotManager", root.transform);
     Scene.Create<DebugManager>("DebugManager", root.transform);
     foreach (Transform child in root.transform) child.gameObject.SetActive(true);
     root.SetActive(true);
     return scene;
+  }
+
+  // A native ad frame as the scene holds it: its picture and button tappable, its load gauge curve.
+  static NativeAdManager NativeAd(string name, Transform parent) {
+    var ad = Scene.Create<NativeAdManager>(name, parent);
+    ad.adTex.gameObject.AddComponent<UnityEngine.UI.Button>();
+    ad.adButton.gameObject.AddComponent<UnityEngine.UI.Button>();
+    ((System.Collections.Generic.List<AnimationCurve>)Scene.Get(ad, "animetionCarve")).Add(AnimationCurve.Linear(0, 0, 1, 1));
+    return ad;
   }
 }

@@ -21,31 +21,6 @@ public class AdsTests : SceneTest {
     return scene;
   }
 
-  // The point-get dialog of the first scene, closed as it starts.
-  static PointGetManager PointGetDialog(SceneManager scene) {
-    var points = Scene.Create<PointGetManager>("PointGetManager", scene.transform.parent);
-    ((GameObject)Get(points, "mDialogAnchor")).SetActive(false);
-    ((GameObject)Get(points, "mTouchBlock")).SetActive(false);
-    points.gameObject.SetActive(true);
-    Step();
-    return points;
-  }
-
-  // A native ad dialog as the scene holds it: hidden, its picture and button tappable.
-  static NativeAdManager NativeAd(string name, Transform parent) {
-    var ad = Scene.Create<NativeAdManager>(name, parent);
-    Add<Button>(ad.adTex.gameObject);
-    Add<Button>(ad.adButton.gameObject);
-    ((System.Collections.Generic.List<AnimationCurve>)Get(ad, "animetionCarve")).Add(AnimationCurve.Linear(0, 0, 1, 1));
-    return ad;
-  }
-
-  static void NativeAdSlots(AdManager ads) {
-    ads.imNativeAdParam_0.adObj = NativeAd("NativeAd0", ads.transform);
-    ads.imNativeAdParam_1.adObj = NativeAd("NativeAd1", ads.transform);
-    ads.imNativeAdParam_2.adObj = NativeAd("NativeAd2", ads.transform);
-  }
-
   static bool Shown(AdManager ads, string view) => ((BannerView)Get(ads, view)).IsShown;
 
   // The house apps as the scene lists them (one entry per HouseAdType; the game's own type is
@@ -65,7 +40,7 @@ public class AdsTests : SceneTest {
   [Fact]
   public void VideoFromThePointGetDialogPaysItsPoints() {
     var scene = StartGame();
-    var points = PointGetDialog(scene);
+    var points = SingletonCustom<PointGetManager>.Instance;
     int before = GameSaveData.GetHavePoint();
 
     points.OpenDialog();
@@ -104,7 +79,7 @@ public class AdsTests : SceneTest {
     Application.internetReachability = NetworkReachability.NotReachable;
     var scene = StartGame();
     var ads = AdManager.Instance;
-    var points = PointGetDialog(scene);
+    var points = SingletonCustom<PointGetManager>.Instance;
 
     Assert.False(ads.IsAdActive());
     Assert.Null(Get(ads, "adMobBannerView"));
@@ -168,7 +143,6 @@ public class AdsTests : SceneTest {
   public void NativeAdBeforeAMatchStandsInForTheBannerUntilStart() {
     StartGame();
     var ads = AdManager.Instance;
-    NativeAdSlots(ads);
     var dialog = ads.imNativeAdParam_0.adObj;
     var start = (Image)Get(dialog, "startButton");
     ads.ShowBanner(AdManager.BANNER_POS.BOTTOM, true);
@@ -200,7 +174,6 @@ public class AdsTests : SceneTest {
     var ads = AdManager.Instance;
     Set(ads, "IM_NATIVE_ID_0", "native-0");
     Engine.StepUntil(() => Time.frameCount > 1 && !scene.GetFadeFlg(), 300);
-    NativeAdSlots(ads);
     var image = new Texture2D(2, 2);
 
     Assert.True(IMobileSdkAdsUnityPlugin.DeliverNativeAd("native-0",
@@ -219,7 +192,6 @@ public class AdsTests : SceneTest {
   public void RecommendButtonAndHouseAdOpenTheirStorePages() {
     var scene = StartGame();
     var house = HouseAds();
-    house.adObj = NativeAd("HouseNativeAd", house.transform);
     var title = Scene.Create<Scene_Title>("Scene_Title", scene.transform);
 
     Call(title, "UpdateRecommendApp");
@@ -255,7 +227,6 @@ public class AdsTests : SceneTest {
   [Fact]
   public void TapjoyCurrencyIsAddedAfterTheFirstBalanceIsForgotten() {
     var scene = StartGame();
-    PointGetDialog(scene);
 
     TapjoyUnity.Tapjoy.Balance = 500;
     Step(70);
@@ -271,9 +242,9 @@ public class AdsTests : SceneTest {
 
   [Fact]
   public void TenjinConnectsAtStart() {
-    var tenjin = Add<TenjinManager>(Make("TenjinManager"));
-    tenjin.gameObject.SetActive(true);
+    FirstScene.Build();
     Step();
+    var tenjin = SingletonCustom<TenjinManager>.Instance;
     Assert.True(Tenjin.getInstance((string)Get(tenjin, "APK_KEY")).Connected);
   }
 

@@ -14,8 +14,6 @@ public class LoginBonusTests : SceneTest {
     Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
     NCMBServer.Reset();
     scene = FirstScene.Build();
-    // The first scene's list of the house apps holds one entry for each app.
-    HouseAdManager.Instance.appDataList = new HouseAdManager.AppData[(int)HouseAdManager.HouseAdType.MAX];
     Engine.StepUntil(() => Time.frameCount > 1 && !scene.GetFadeFlg(), 300);
     Resources.Add("RoginBonusDialog", BonusPrefab());
     Resources.Add("RoginBonusPointText", Prefab<TextMesh>("RoginBonusPointText").gameObject);

@@ -4,7 +4,7 @@ using Xunit;
 
 // The title as the program reaches it: the first scene's root, the title screen's script loaded by
 // SceneManager from its prefab, the login bonus (offline: it closes at once) and the house ads'
-// app list that the title's recommend button draws from.
+// app list (the first scene's) that the title's recommend button draws from.
 public static class TitleScreen {
   public static SceneManager Start(out Scene_Title title) {
     Application.internetReachability = NetworkReachability.NotReachable;
@@ -12,16 +12,6 @@ public static class TitleScreen {
     Prefab(Scene.Create<RoginBonus>("RoginBonusDialog"));
     var scene = FirstScene.Build();
     var ads = SingletonCustom<HouseAdManager>.Instance;
-    ads.appDataList = new HouseAdManager.AppData[(int)HouseAdManager.HouseAdType.MAX];
-    for (int i = 0; i < ads.appDataList.Length; i++)
-      ads.appDataList[i] = new HouseAdManager.AppData("app" + i, "", "app" + i, "", new Texture2D(1, 1) { name = "icon" + i }, new Texture2D(1, 1), "", true);
-    var adMan = AdManager.Instance;
-    foreach (var native in new[] { ads.adObj, adMan.imNativeAdParam_0.adObj, adMan.imNativeAdParam_1.adObj, adMan.imNativeAdParam_2.adObj }) {
-      if (native.adTex.GetComponent<UnityEngine.UI.Button>() != null) continue;
-      native.adTex.gameObject.AddComponent<UnityEngine.UI.Button>();
-      native.adButton.gameObject.AddComponent<UnityEngine.UI.Button>();
-      Scene.Set(native, "animetionCarve", new System.Collections.Generic.List<AnimationCurve> { AnimationCurve.Linear(0, 0, 1, 1) });
-    }
     HelpPages(2);
     Engine.StepUntil(() => Time.frameCount > 1 && !scene.GetFadeFlg(), 300);
     title = scene.transform.Find("Scene_Title(Clone)").GetComponent<Scene_Title>();
