@@ -737,7 +737,7 @@ public class GameSaveData {
 	/// <param name="_isPlayer">プレイヤー側の棄権か(false なら組の1人目の棄権)</param>
 	/// <param name="_isSave">保存するか</param>
 	public static void TournamentRetire(int _battleNum, int _matchNo, TournamentType _type, bool _isPlayer, bool _isSave = false) {
-		SetTournamentBattleResult(0, GetMainGameGameSetting(), _battleNum, _matchNo, _type, _isPlayer, _isSave);
+		SetTournamentBattleResult(0, GameDataParams.GetSetWinGetNum(GetMainGameSetSetting()), _battleNum, _matchNo, _type, _isPlayer, _isSave);
 	}
 
 	/// <summary>

@@ -302,7 +302,7 @@ public class MainFieldManager : SingletonCustom<MainFieldManager>
 			{
 				return false;
 			}
-			if (_servePosType == Racket.ServePosType.LEFT)
+			if (_servePosType == Racket.ServePosType.RIGHT)
 			{
 				if (_pos.x <= this.Desk.transform.position.x + _size * 0.45f && _pos.x >= this.Desk.transform.position.x - (this.Desk.ServiceCourtSize[0].size.x * 0.5f + _size * 0.45f))
 				{
@@ -320,7 +320,7 @@ public class MainFieldManager : SingletonCustom<MainFieldManager>
 			{
 				return false;
 			}
-			if (_servePosType == Racket.ServePosType.LEFT)
+			if (_servePosType == Racket.ServePosType.RIGHT)
 			{
 				if (_pos.x >= this.Desk.transform.position.x - _size * 0.45f && _pos.x <= this.Desk.transform.position.x + (this.Desk.ServiceCourtSize[0].size.x * 0.5f + _size * 0.45f))
 				{

@@ -318,12 +318,13 @@ public class MainGameManager : SingletonCustom<MainGameManager> {
 			// ゲーム終了であれば、セット終了かどうかチェック
 			if ( this.arrayGame[ rtnEndGame ] >= GameSaveData.GetMainGameGameSetting() ) {
 
+				this.arraySet[ rtnEndGame ]++;
+
 				// トーナメントはプレイヤーの勝利回数を記録
 				if ( GameSaveData.CheckSelectMainGameMode( GameSaveData.MainGameMode.TOURNAMENT ) == true ) {
-					GameSaveData.SetTournamentBattleResult( CAC.MGM.ArrayGame[ 0 ], CAC.MGM.ArrayGame[ 1 ], -1, -1, GameSaveData.TournamentType.MAX, true, true );
+					GameSaveData.SetTournamentBattleResult( CAC.MGM.ArraySet[ 0 ], CAC.MGM.ArraySet[ 1 ], -1, -1, GameSaveData.TournamentType.MAX, true, true );
 				}
 				
-				this.arraySet[ rtnEndGame ]++;
 				this.arraySetGetMemberNo[ this.setNo ] = rtnEndGame;
 				this.setNo++;
 				for ( int i = 0; i < this.arrayGame.Length; i++ ) {

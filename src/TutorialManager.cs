@@ -396,13 +396,13 @@ public class TutorialManager : SingletonCustom<TutorialManager>
 			{
 				switch (_servePosType)
 				{
-					case Racket.ServePosType.LEFT:
+					case Racket.ServePosType.RIGHT:
 						if (_pos.x <= SurfacePos.x + _size * 0.45f && _pos.x >= SurfacePos.x - (this.ServiceCourtSize[0].size.x * 0.5f + _size * 0.45f))
 						{
 							return true;
 						}
 						break;
-					case Racket.ServePosType.RIGHT:
+					case Racket.ServePosType.LEFT:
 						if (_pos.x >= SurfacePos.x - _size * 0.45f && _pos.x <= SurfacePos.x + (this.ServiceCourtSize[0].size.x * 0.5f + _size * 0.45f))
 						{
 							return true;
@@ -417,13 +417,13 @@ public class TutorialManager : SingletonCustom<TutorialManager>
 			{
 				switch (_servePosType)
 				{
-					case Racket.ServePosType.LEFT:
+					case Racket.ServePosType.RIGHT:
 						if (_pos.x >= SurfacePos.x - _size * 0.45f && _pos.x <= SurfacePos.x + (this.ServiceCourtSize[0].size.x * 0.5f + _size * 0.45f))
 						{
 							return true;
 						}
 						break;
-					case Racket.ServePosType.RIGHT:
+					case Racket.ServePosType.LEFT:
 						if (_pos.x <= SurfacePos.x + _size * 0.45f && _pos.x >= SurfacePos.x - (this.ServiceCourtSize[0].size.x * 0.5f + _size * 0.45f))
 						{
 							return true;
