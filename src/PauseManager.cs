@@ -86,8 +86,6 @@ public class PauseManager : SingletonCustom<PauseManager> {
 	/// ポーズを開く
 	/// </summary>
 	public void OpenPause() {
-		// レイヤー管理に登録
-		OpenLayer();
 		gameSetBoard.Show( false );
 
 		SceneManager.SceneType	eNowScene	= SingletonCustom<SceneManager>.Instance.GetNowScene();
@@ -132,6 +130,8 @@ public class PauseManager : SingletonCustom<PauseManager> {
 			}
 		}
 
+		// レイヤー管理に登録
+		OpenLayer();
 		StateBaseClass.SetPauseFlg( StateBaseClass.PAUSE_LEVEL.GAME );
 
 		// AdMob表示

@@ -125,10 +125,11 @@ internal static class MatchScene {
     UnityEngine.Scene.Wire(result);
     ((GameObject)Get(result, "captionCurrentArea")).AddComponent<SpriteColorSetter>();
     Set(Part<TransFade>("TransFade", t), "matTransition", new Material[1]);
-    Part<PauseManager>("PauseManager", t);
+    var pause = Part<PauseManager>("PauseManager", t);
     // last, so that the other parts are awake when it starts the match (the scene's script order)
     Part<Scene_MainGame>("Scene_MainGame", t);
     Prefab("Scene_MainGame", root);
+    ((GameObject)Get(pause, "rootPause")).SetActive(false);
 
     // prefabs loaded by name
     Effect<StageScript>("Stage/Stage0");
