@@ -21,6 +21,8 @@ public static class FirstScene {
     foreach (var hidden in new[] { "mBackGround", "mSelectedIcon", "mReturnButton" }) ((GameObject)Scene.Get(help, hidden)).SetActive(false);
     ((SpriteRenderer)Scene.Get(help, "spriteRenderer")).gameObject.SetActive(false);
     Scene.Create<PointGetProduction>("PointGetProduction", root.transform);
+    var points = Scene.Create<PointGetManager>("PointGetManager", root.transform);
+    foreach (var hidden in new[] { "mDialogAnchor", "mTouchBlock" }) ((GameObject)Scene.Get(points, hidden)).SetActive(false);
     Scene.Create<ScreenShotManager>("ScreenShotManager", root.transform);
     Scene.Create<DebugManager>("DebugManager", root.transform);
     foreach (Transform child in root.transform) child.gameObject.SetActive(true);
