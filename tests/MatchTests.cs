@@ -10,23 +10,23 @@ using Xunit;
 // top is at y = 7 around the origin, the net along z = 0; the player stands at -z facing +z, the
 // CPU's racket sits under an anchor turned round, so that each racket's local frame is its own view.
 internal static class MatchScene {
-  public static readonly Vector3 COURT = new Vector3(2.4f, 0f, 2.7f);
+  public static readonly Vector3 COURT = new Vector3(2.4f, 0f, 2.7f), SERVICE = new Vector3(2.4f, 0f, 1.35f);
 
-  static T Part<T>(string name, Transform parent) where T : Component => UnityEngine.Scene.Create<T>(name, parent);
-  static void Set(object o, string f, object v) => UnityEngine.Scene.Set(o, f, v);
-  static object Get(object o, string f) => UnityEngine.Scene.Get(o, f);
+  internal static T Part<T>(string name, Transform parent) where T : Component => UnityEngine.Scene.Create<T>(name, parent);
+  internal static void Set(object o, string f, object v) => UnityEngine.Scene.Set(o, f, v);
+  internal static object Get(object o, string f) => UnityEngine.Scene.Get(o, f);
 
   // Hands a prefab in under its path; its parts, built switched off, are switched on as saved.
-  static void Prefab(string path, GameObject go) {
+  internal static void Prefab(string path, GameObject go) {
     Resources.Add(path, go);
     foreach (var c in go.GetComponentsInChildren<Transform>(true)) c.gameObject.SetActive(true);
   }
-  static T Effect<T>(string path) where T : Component {
+  internal static T Effect<T>(string path) where T : Component {
     var c = Part<T>(path, null);
     Prefab(path, c.gameObject);
     return c;
   }
-  static BoxCollider Box(Transform parent, string name, float z, Vector3 size, string tag = "Untagged") {
+  internal static BoxCollider Box(Transform parent, string name, float z, Vector3 size, string tag = "Untagged") {
     var go = new GameObject(name) { tag = tag };
     go.transform.SetParent(parent, false);
     go.transform.localPosition = new Vector3(0, 0, z);
@@ -34,7 +34,7 @@ internal static class MatchScene {
     b.size = size;
     return b;
   }
-  static void Sized(Component c, string field, System.Array a) { Set(c, field, a); UnityEngine.Scene.Wire(c); }
+  internal static void Sized(Component c, string field, System.Array a) { Set(c, field, a); UnityEngine.Scene.Wire(c); }
 
   public static void Add() {
     var root = new GameObject("Scene_MainGame");
@@ -43,7 +43,8 @@ internal static class MatchScene {
     Part<MainGameManager>("MainGameManager", t);
     Part<StageListManager>("StageListManager", t).resourcesNameList = new System.Collections.Generic.List<string> { "Stage0" };
 
-    // field: table, courts (front, back), service courts
+    // field: table, courts (front, back), service courts (their boxes centred on the net line,
+    // from where the serve's aim is measured)
     var mfm = Part<MainFieldManager>("MainFieldManager", t);
     ((Transform)Get(mfm, "deskSurfaceAnchor")).localPosition = new Vector3(0, 7f, 0);
     ((Transform)Get(mfm, "smashHeightBorder")).localPosition = new Vector3(0, 8.2f, 0);
@@ -51,7 +52,7 @@ internal static class MatchScene {
     desk.transform.localPosition = new Vector3(0, 7f, 0);
     Set(desk, "deskColList", new[] { Box(desk.transform, "DeskFront", -1.35f, new Vector3(2.4f, 0.1f, 2.7f), "Desk"), Box(desk.transform, "DeskBack", 1.35f, new Vector3(2.4f, 0.1f, 2.7f), "Desk") });
     Set(desk, "courtSize", new[] { Box(desk.transform, "CourtFront", -1.35f, COURT), Box(desk.transform, "CourtBack", 1.35f, COURT) });
-    Set(desk, "serviceCourtSize", new[] { Box(desk.transform, "ServiceFront", -0.675f, new Vector3(2.4f, 0, 1.35f)), Box(desk.transform, "ServiceBack", 0.675f, new Vector3(2.4f, 0, 1.35f)) });
+    Set(desk, "serviceCourtSize", new[] { Box(desk.transform, "ServiceFront", 0, SERVICE), Box(desk.transform, "ServiceBack", 0, SERVICE) });
     Box(t, "Floor", 0, new Vector3(30, 1, 30), "Floor").isTrigger = true;
 
     // rackets (each under its anchor), their serve points, ball and gauges
