@@ -378,4 +378,32 @@ public class MatchTests : SceneTest {
     Assert.Equal(1, GameSaveData.GetTournamentResultPoint(1, -1, -1, GameSaveData.TournamentType.MAX));
     NoScriptErrors();
   }
+
+  [Fact]
+  public void InTheRallyABallOffTheLinesOrBackFromTheNetIsTheOthersPointAndTheCpuServesInTurn() {
+    MatchScene.Start();
+    var mgm = CAC.MGM;
+    var cpu = CAC.MRM.ArrayRacket[1];
+    MatchScene.Serve();
+    MatchScene.Hit(CAC.Ball.ForecastDropPos, "Desk");
+    Step(10);
+    MatchScene.Return(1);
+    MatchScene.Hit(new Vector3(0.3f, 7f, -1.5f), "Desk");
+    Step(10);
+    MatchScene.Return(0);
+    MatchScene.Hit(new Vector3(1.5f, 7f, 1f), "Desk");      // on the table, off the lines: out
+    Assert.True(Engine.StepUntil(() => mgm.ArrayPoint[1] == 2, 300));
+
+    Assert.True(Engine.StepUntil(() => cpu.IsToss, 600));    // the CPU's serve
+    CAC.Ball.Rigid.velocity = Vector3.down;
+    Assert.True(Engine.StepUntil(() => !cpu.IsServe, 300));
+    MatchScene.Hit(CAC.Ball.ForecastDropPos, "Desk");
+    Assert.False(CAC.Ball.IsCheckServe);
+    Step(10);
+    MatchScene.Return(0);
+    MatchScene.Hit(new Vector3(0, 7.2f, 0), "Net");
+    MatchScene.Hit(new Vector3(0.3f, 7f, -0.5f), "Desk");   // back on the player's side
+    Assert.Equal(new[] { 1, 3 }, mgm.ArrayPoint);
+    NoScriptErrors();
+  }
 }
