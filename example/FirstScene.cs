@@ -31,8 +31,7 @@ public static class FirstScene {
     ((SpriteRenderer)Scene.Get(help, "spriteRenderer")).gameObject.SetActive(false);
     Scene.Create<PointGetProduction>("PointGetProduction", root.transform);
     var points = Scene.Create<PointGetManager>("PointGetManager", root.transform);
-    ((GameObject)Scene.Get(points, "mDialogAnchor")).SetActive(false);
-    ((GameObject)Scene.Get(points, "mTouchBlock")).SetActive(false);
+    foreach (var hidden in new[] { "mDialogAnchor", "mTouchBlock" }) ((GameObject)Scene.Get(points, hidden)).SetActive(false);
     Scene.Create<TenjinManager>("TenjinManager", root.transform);
     Scene.Create<ScreenShotManager>("ScreenShotManager", root.transform);
     Scene.Create<DebugManager>("DebugManager", root.transform);
