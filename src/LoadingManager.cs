@@ -1,8 +1,8 @@
 /*
  * The fade between scenes, started by SceneManager.NextScene. OUT covers the screen, IN_INIT starts
- * already covered (the first scene). Once the screen is covered the old scene is put away and the
- * next one loaded through SceneManager.DestroyScene and LoadScene, the loading illustration stays
- * up for the loading time, then the screen is uncovered; at the end the fade flag drops and the
+ * already covered (the first scene). Once the screen is covered the old scene is put away
+ * (SceneManager.DestroyScene) and, a frame later when what it destroyed is gone, the next one is
+ * loaded (LoadScene); the loading illustration stays up for the loading time, then the screen is uncovered; at the end the fade flag drops and the
  * game pause that NextScene raised is lifted. The fade runs on unscaled time, so a slowed or
  * stopped game clock does not hold it.
  */
@@ -78,6 +78,8 @@ public class LoadingManager : MonoBehaviour {
 				mLoadingObj.SetActive(true);
 			}
 			SingletonCustom<SceneManager>.Instance.DestroyScene();
+			// 破棄される前のシーンのマネージャーを次のシーンが拾わないよう、1フレーム待つ
+			yield return null;
 			SingletonCustom<SceneManager>.Instance.LoadScene();
 		}
 

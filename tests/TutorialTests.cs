@@ -181,6 +181,8 @@ public class TutorialTests : SceneTest {
     Assert.True(GameSaveData.CheckSelectMainGameMode(GameSaveData.MainGameMode.SINGLE));
     Assert.True(scene.GetFadeFlg());                         // on to the match
     Assert.True(scene.CheckNextScene(SceneManager.SceneType.MAIN_GAME));
+    Assert.True(Engine.StepUntil(() => !scene.GetFadeFlg(), 300));
+    Assert.Equal(SceneManager.SceneType.MAIN_GAME, scene.GetNowScene());
     NoScriptErrors();
   }
 
