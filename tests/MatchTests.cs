@@ -36,6 +36,28 @@ internal static class MatchScene {
   }
   internal static void Sized(Component c, string field, System.Array a) { Set(c, field, a); UnityEngine.Scene.Wire(c); }
 
+  // A super gauge's colours, effect and bar as the scene sizes them.
+  internal static void GaugeParts(SuperGauge g) {
+    Set(g, "gaugeColor", new Color[2]);
+    Set(g, "maxEffectMainColor", new Color[5]);
+    Set(g, "maxEffectSubColor", new Color[5]);
+    Sized(g, "maxGaugeEffect", new ParticleSystem[1]);
+    ((tk2dSlicedController)Get(g, "gauge")).DimensionsX = 200;
+  }
+
+  // The ball (the match's or the tutorial's): its renderer, layer, place, collider and effect colours.
+  internal static void BallParts(Component ball, int ballLayer) {
+    ball.gameObject.AddComponent<MeshRenderer>();
+    ball.gameObject.layer = ballLayer;
+    ball.transform.localPosition = new Vector3(0, 8f, -3f);
+    var sphere = ball.gameObject.AddComponent<SphereCollider>();
+    sphere.radius = 0.05f;
+    Set(ball, "collider", sphere);
+    var superEffect = (SuperMoveEffect)Get(ball, "superEffect");
+    Set(superEffect, "mainColor", new Color[5]);
+    Set(superEffect, "subColor", new Color[5]);
+  }
+
   public static void Add() {
     var root = new GameObject("Scene_MainGame");
     root.SetActive(false);
@@ -76,26 +98,14 @@ internal static class MatchScene {
       Set(rackets[i], "cpuAi", Part<CpuArtificialIntelligence>("CpuAi", rackets[i].transform));
       gauges[i] = Part<SuperGauge>("SuperGauge" + i, mrm.transform);
       Set(gauges[i], "memberNo", i);
-      Set(gauges[i], "gaugeColor", new Color[2]);
-      Set(gauges[i], "maxEffectMainColor", new Color[5]);
-      Set(gauges[i], "maxEffectSubColor", new Color[5]);
-      Sized(gauges[i], "maxGaugeEffect", new ParticleSystem[1]);
-      ((tk2dSlicedController)Get(gauges[i], "gauge")).DimensionsX = 200;
+      GaugeParts(gauges[i]);
     }
     Set(mfm, "servePos", servePos);
     Set(mrm, "racketCreateAnchor", anchors);
     Set(mrm, "arrayRacket", rackets);
     Set(mrm, "superGauge", gauges);
     var ball = (Ball)Get(mrm, "ball");
-    ball.gameObject.AddComponent<MeshRenderer>();
-    ball.gameObject.layer = ballLayer;
-    ball.transform.localPosition = new Vector3(0, 8f, -3f);
-    var sphere = ball.gameObject.AddComponent<SphereCollider>();
-    sphere.radius = 0.05f;
-    Set(ball, "collider", sphere);
-    var superEffect = (SuperMoveEffect)Get(ball, "superEffect");
-    Set(superEffect, "mainColor", new Color[5]);
-    Set(superEffect, "subColor", new Color[5]);
+    BallParts(ball, ballLayer);
 
     // layout
     var lm = Part<LayoutManager>("LayoutManager", t);

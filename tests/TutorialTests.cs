@@ -45,24 +45,10 @@ internal static class TutorialScene {
     }
     Set(tm, "arrayRacket", rackets);
     var gauges = new[] { Part<SuperGauge>("SuperGauge0", t), Part<SuperGauge>("SuperGauge1", t) };
-    foreach (var g in gauges) {
-      Set(g, "gaugeColor", new Color[2]);
-      Set(g, "maxEffectMainColor", new Color[5]);
-      Set(g, "maxEffectSubColor", new Color[5]);
-      Sized(g, "maxGaugeEffect", new ParticleSystem[1]);
-      ((tk2dSlicedController)Get(g, "gauge")).DimensionsX = 200;
-    }
+    foreach (var g in gauges) MatchScene.GaugeParts(g);
     Set(tm, "superGauge", gauges);
     var ball = (TutorialBall)Get(tm, "ball");
-    ball.gameObject.AddComponent<MeshRenderer>();
-    ball.gameObject.layer = ballLayer;
-    ball.transform.localPosition = new Vector3(0, 8f, -3f);
-    var sphere = ball.gameObject.AddComponent<SphereCollider>();
-    sphere.radius = 0.05f;
-    Set(ball, "collider", sphere);
-    var superEffect = (SuperMoveEffect)Get(ball, "superEffect");
-    Set(superEffect, "mainColor", new Color[5]);
-    Set(superEffect, "subColor", new Color[5]);
+    MatchScene.BallParts(ball, ballLayer);
     Part<Scene_Tutorial>("Scene_Tutorial", t);
     Prefab("Scene_Tutorial", root);
     ((GameObject)Get(tm, "tutorialFade")).SetActive(false);
