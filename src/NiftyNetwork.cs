@@ -58,6 +58,8 @@ public class NiftyNetwork : SingletonCustom<NiftyNetwork>
     public enum COMPETITION
     {
         PREFECTURAL,    // 同じ都道府県から
+        REGIONAL,       // 同じ地方から
+        NATIONAL,       // 全国から
     }
 
     /// <summary>
@@ -694,6 +696,10 @@ public class NiftyNetwork : SingletonCustom<NiftyNetwork>
         {
             query.WhereEqualTo("address", myData.address);
         }
+        else if (_competition == COMPETITION.REGIONAL)
+        {
+            query.WhereContainedIn("address", RegionalAddressList(myData.address));
+        }
         query.Limit = FIND_LIMIT;
         Request find = Find(query);
         while (!find.end) yield return null;
@@ -862,6 +868,29 @@ public class NiftyNetwork : SingletonCustom<NiftyNetwork>
             return string.Empty;
         }
         return _obj[_key].ToString();
+    }
+
+    // 同じ地方の出身地（北海道は東北と同じ大会：OnlineUserData.REGIONAL_ADDRESS）
+    private static List<int> RegionalAddressList(int _address)
+    {
+        List<int> list = new List<int>();
+        for (int i = 0; i < OnlineUserData.AddressList.Length; i++)
+        {
+            if (RegionalName(i) == RegionalName(_address))
+            {
+                list.Add(i);
+            }
+        }
+        return list;
+    }
+
+    private static string RegionalName(int _address)
+    {
+        if (_address == (int)OnlineUserData.REGIONAL_ADDRESS.HOKKAIDO_TOHOKU)
+        {
+            _address++;
+        }
+        return GameDataParams.GetRegionalName(_address);
     }
 
     // 日別ランキングの日付

@@ -284,7 +284,9 @@ public class Scene_Tournament : MonoBehaviour
         // All the work below runs inside this callback: saving rivals, reconciling dates, choosing
         // the button state, then starting the opening production or Resume. Nothing on the screen
         // is filled in until the network replies.
-        SingletonCustom<NiftyNetwork>.Instance.CallFindRivalCompetition(NiftyNetwork.COMPETITION.PREFECTURAL, delegate (NiftyNetwork.ReturnData _data)
+        // 組み合わせを決める大会の相手を探す(決めない時は使わない)
+        GameSaveData.TournamentType needType = GameSaveData.CheckNeedTournamentOpponent(SingletonCustom<NiftyNetwork>.Instance.GetClock());
+        SingletonCustom<NiftyNetwork>.Instance.CallFindRivalCompetition(needType == GameSaveData.TournamentType.MAX ? NiftyNetwork.COMPETITION.PREFECTURAL : (NiftyNetwork.COMPETITION)needType, delegate (NiftyNetwork.ReturnData _data)
         {
             // おかしなデータの場合リトライさせる
             if(_data.result == NiftyNetwork.CALL_RESULT.NG && is_break == false){

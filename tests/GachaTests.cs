@@ -35,7 +35,6 @@ public class GachaTests : SceneTest {
     Scene.Wire(cover);
     fade.AddComponent<Fade>();
     fade.SetActive(true);
-    Scene.Create<PointGetManager>("PointGetManager", root.transform).gameObject.SetActive(true);
 
     var gacha = Scene.Create<Scene_Gacha>("Scene_Gacha", root.transform);
     gacha.capsulePrefab.Add(capsule.GetComponent<GachaCapsule>());
