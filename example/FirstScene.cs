@@ -25,7 +25,9 @@ public static class FirstScene {
     house.appDataList = new HouseAdManager.AppData[(int)HouseAdManager.HouseAdType.MAX];
     for (int i = 0; i < house.appDataList.Length; i++)
       house.appDataList[i] = new HouseAdManager.AppData("app" + i, "", "app" + i, "", new Texture2D(1, 1) { name = "icon" + i }, new Texture2D(1, 1), "", true);
-    Scene.Create<CharacterManager>("CharacterManager", root.transform);
+    var character = Scene.Create<CharacterManager>("CharacterManager", root.transform);
+    // the supporter's fog for its worried face, a child found by its name
+    new GameObject("Foggy", typeof(ParticleSystem), typeof(ParticleScaler)).transform.SetParent(((GameObject)Scene.Get(character, "foggyEffect")).transform, false);
     var help = Scene.Create<Scene_Help>("Scene_Help", root.transform);
     foreach (var hidden in new[] { "mBackGround", "mSelectedIcon", "mReturnButton" }) ((GameObject)Scene.Get(help, hidden)).SetActive(false);
     ((SpriteRenderer)Scene.Get(help, "spriteRenderer")).gameObject.SetActive(false);

@@ -31,7 +31,6 @@ public class GachaTests : SceneTest {
 
     var fade = Make("Fade", root.transform);
     var cover = fade.AddComponent<FadeUI>();
-    Set(cover, "rt", new RenderTexture(1, 1, 0));
     Scene.Wire(cover);
     fade.AddComponent<Fade>();
     fade.SetActive(true);

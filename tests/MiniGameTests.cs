@@ -21,12 +21,6 @@ public class MiniGameTests : SceneTest {
     list.AddComponent<RacketListManager>().objList = Enumerable.Repeat(model, GameDataParams.GetRacketNum()).ToList();
     Resources.Add("RacketListManager", list);
 
-    // The supporter's fog effect (shown for a poor result) as the first scene holds it.
-    var foggy = Make("Foggy", ((GameObject)Get(CharacterManager.Instance, "foggyEffect")).transform);
-    foggy.AddComponent<ParticleSystem>();
-    foggy.AddComponent<ParticleScaler>();
-    foggy.SetActive(true);
-
     var game = Scene.Create<Scene_MiniGame>("Scene_MiniGame", root.transform);
     // The gacha parts the screen's script names are not used by the mini game.
     foreach (var part in new[] { "title", "result", "menu" }) {

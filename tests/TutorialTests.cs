@@ -104,9 +104,6 @@ internal static class TutorialScene {
 public class TutorialTests : SceneTest {
   static SceneManager StartTutorial() {
     var scene = FirstScene.Build();
-    // the supporter's fog for its worried face (a child the first scene's CharacterManager holds)
-    var fog = new GameObject("Foggy", typeof(ParticleSystem), typeof(ParticleScaler));
-    fog.transform.SetParent(((GameObject)Get(SingletonCustom<CharacterManager>.Instance, "foggyEffect")).transform, false);
     Engine.StepUntil(() => Time.frameCount > 1 && !scene.GetFadeFlg(), 300);
     MatchScene.Add();
     TutorialScene.Add();

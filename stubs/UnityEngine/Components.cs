@@ -67,6 +67,7 @@ namespace UnityEngine {
 
   public class RenderTexture : Texture {
     public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
+    internal RenderTexture() { }
     public static RenderTexture active { get; set; }
     public void Release() { }
   }
