@@ -27,7 +27,7 @@ public class AdsTests : SceneTest {
   // skipped). App 0 has an icon and a native banner, app 9 only a released native banner.
   static HouseAdManager HouseAds() {
     var house = SingletonCustom<HouseAdManager>.Instance;
-    house.myType = HouseAdManager.HouseAdType.TABLE_TENNIS_ON_DESK;
+    house.myType = (HouseAdManager.HouseAdType)4;          // this game's own entry, as the scene sets it
     var apps = new HouseAdManager.AppData[(int)HouseAdManager.HouseAdType.MAX];
     for (int i = 0; i < apps.Length; i++) apps[i] = new HouseAdManager.AppData("app" + i, "desc" + i, "pkg.app" + i, "10" + i);
     apps[0] = new HouseAdManager.AppData("app0", "desc0", "pkg.app0", "100",
