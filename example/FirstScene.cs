@@ -1,10 +1,12 @@
 // The engine's part of the start: the first scene's root object as the scene file holds it — the
 // managers that SceneManager and the screens reach, each on its own object under the root, with
-// the references a scene would set (blank objects, see stubs/UnityEngine/Scene.cs).
+// the references a scene would set (blank objects, see stubs/UnityEngine/Scene.cs) — and the
+// prefabs that the first screen loads by name.
 using UnityEngine;
 
 public static class FirstScene {
   public static SceneManager Build() {
+    TitlePrefabs();
     var root = new GameObject("Main");
     root.SetActive(false);
     var scene = Scene.Create<SceneManager>("SceneManager", root.transform);
@@ -15,6 +17,7 @@ public static class FirstScene {
     Scene.Create<TouchHelper>("TouchHelper", root.transform);
     Scene.Create<NiftyNetwork>("NiftyNetwork", root.transform);
     var ads = Scene.Create<AdManager>("AdManager", root.transform);
+    ((GameObject)Scene.Get(ads.appQuitDialog, "dialogAnchor")).SetActive(false);
     ads.imNativeAdParam_0.adObj = NativeAd("NativeAd0", ads.transform);
     ads.imNativeAdParam_1.adObj = NativeAd("NativeAd1", ads.transform);
     ads.imNativeAdParam_2.adObj = NativeAd("NativeAd2", ads.transform);
@@ -31,6 +34,7 @@ public static class FirstScene {
     var help = Scene.Create<Scene_Help>("Scene_Help", root.transform);
     foreach (var hidden in new[] { "mBackGround", "mSelectedIcon", "mReturnButton" }) ((GameObject)Scene.Get(help, hidden)).SetActive(false);
     ((SpriteRenderer)Scene.Get(help, "spriteRenderer")).gameObject.SetActive(false);
+    HelpPages(help, 2);
     Scene.Create<PointGetProduction>("PointGetProduction", root.transform);
     var points = Scene.Create<PointGetManager>("PointGetManager", root.transform);
     foreach (var hidden in new[] { "mDialogAnchor", "mTouchBlock" }) ((GameObject)Scene.Get(points, hidden)).SetActive(false);
@@ -40,6 +44,37 @@ public static class FirstScene {
     foreach (Transform child in root.transform) child.gameObject.SetActive(true);
     root.SetActive(true);
     return scene;
+  }
+
+  // The title screen's prefab, loaded by SceneManager under its name, and the login bonus dialog
+  // that the title opens, with the frame of its point dialog and the cells and marks it loads.
+  static void TitlePrefabs() {
+    Prefab(Scene.Create<Scene_Title>("Scene_Title"));
+    var bonus = Scene.Create<RoginBonus>("RoginBonusDialog");
+    new GameObject("Frame", typeof(tk2dSlicedSprite), typeof(BoxCollider)).transform.SetParent(((GameObject)Scene.Get(bonus, "getPointDialog")).transform, false);
+    Prefab(bonus);
+    Prefab(new GameObject("RoginBonusPointText").AddComponent<TextMesh>());
+    Prefab(new GameObject("RoginBonusCheckMark").AddComponent<tk2dSprite>());
+  }
+
+  // A prefab handed to Resources under its name, switched on as its copies start.
+  public static T Prefab<T>(T _script) where T : Component {
+    Resources.Add(_script.name, _script.gameObject);
+    _script.gameObject.SetActive(true);
+    return _script;
+  }
+
+  // Scene_Help's pages as its scene holds them (pictures, blank here, and the page marks under them).
+  static void HelpPages(Scene_Help _help, int _num) {
+    var marks = new GameObject[_num];
+    for (int i = 0; i < _num; i++) {
+      marks[i] = new GameObject("Page" + i);
+      marks[i].SetActive(false);
+      marks[i].transform.SetParent(_help.transform, false);
+    }
+    Scene.Set(_help, "helpSpriteJp", new Sprite[_num]);
+    Scene.Set(_help, "helpSpriteEn", new Sprite[_num]);
+    Scene.Set(_help, "mSelectedIconList", marks);
   }
 
   // A native ad frame as the scene holds it: its picture and button tappable, its load gauge curve.

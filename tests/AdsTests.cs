@@ -15,8 +15,9 @@ public class AdsTests : SceneTest {
     base.Dispose();
   }
 
-  static SceneManager StartGame() {
+  static SceneManager StartGame(bool _houseAds = false) {
     var scene = FirstScene.Build();
+    if (_houseAds) HouseAds();
     Assert.True(Engine.StepUntil(() => Time.frameCount > 1 && !scene.GetFadeFlg(), 300));
     return scene;
   }
@@ -80,6 +81,7 @@ public class AdsTests : SceneTest {
     var scene = StartGame();
     var ads = AdManager.Instance;
     var points = SingletonCustom<PointGetManager>.Instance;
+    int had = GameSaveData.GetHavePoint();
 
     Assert.False(ads.IsAdActive());
     Assert.Null(Get(ads, "adMobBannerView"));
@@ -87,7 +89,7 @@ public class AdsTests : SceneTest {
     points.OpenDialog();
     Step(40);
     points.ClickMovieAdButton();
-    Assert.Equal(0, GameSaveData.GetHavePoint());
+    Assert.Equal(had, GameSaveData.GetHavePoint());
     ads.ShowBanner(AdManager.BANNER_POS.BOTTOM, true);
     ads.ShowFullScreen(0);
     Assert.Null(Get(ads, "adMobInterstitialAd"));
@@ -190,9 +192,9 @@ public class AdsTests : SceneTest {
 
   [Fact]
   public void RecommendButtonAndHouseAdOpenTheirStorePages() {
-    var scene = StartGame();
-    var house = HouseAds();
-    var title = Scene.Create<Scene_Title>("Scene_Title", scene.transform);
+    var scene = StartGame(true);
+    var house = HouseAdManager.Instance;
+    var title = scene.GetComponentInChildren<Scene_Title>();
 
     Call(title, "UpdateRecommendApp");
     Assert.Equal(0, house.showRecommendAppNo);
@@ -210,8 +212,8 @@ public class AdsTests : SceneTest {
 
   [Fact]
   public void ServerListChoosesTheHouseAppsAndUnknownListsFallBack() {
-    StartGame();
-    var house = HouseAds();
+    StartGame(true);
+    var house = HouseAdManager.Instance;
     house.ShowAppData = ",0,5,";
     Assert.Equal(",0,5,", house.ShowAppData);
     house.ShowAppData = ",4,";
@@ -227,15 +229,16 @@ public class AdsTests : SceneTest {
   [Fact]
   public void TapjoyCurrencyIsAddedAfterTheFirstBalanceIsForgotten() {
     var scene = StartGame();
+    int points = GameSaveData.GetHavePoint();
 
     TapjoyUnity.Tapjoy.Balance = 500;
     Step(70);
-    Assert.Equal(0, GameSaveData.GetHavePoint());
+    Assert.Equal(points, GameSaveData.GetHavePoint());
     Assert.Equal(0, TapjoyUnity.Tapjoy.Balance);
 
     TapjoyUnity.Tapjoy.Balance = 300;
     Step(70);
-    Assert.Equal(300, GameSaveData.GetHavePoint());
+    Assert.Equal(points + 300, GameSaveData.GetHavePoint());
     Assert.Equal(0, TapjoyUnity.Tapjoy.Balance);
     NoScriptErrors();
   }

@@ -47,10 +47,11 @@ public class DebugToolsTests : SceneTest {
     Add<DebugObject>(button);
     button.SetActive(true);
     Assert.Equal(_debug, button.activeSelf);
+    int had = GameSaveData.GetHavePoint();
     var points = Scene.Create<HavePointDisplay>("HavePoint");
     points.gameObject.SetActive(true);
     points.ClickDebug();
-    Assert.Equal(_debug ? 5000 : 0, GameSaveData.GetHavePoint());
+    Assert.Equal(had + (_debug ? 5000 : 0), GameSaveData.GetHavePoint());
     Assert.Equal(_debug, SingletonCustom<DM>.Instance.IsOpen());
     var tool = Scene.Create<DebugTool>("DebugTool");
     tool.mDebugTool = _debug;

@@ -11,7 +11,7 @@ public class GachaTests : SceneTest {
   static Scene_Gacha Open(int points) {
     var root = FirstScene.Build();
     Engine.StepUntil(() => Time.frameCount > 1 && !root.GetFadeFlg(), 300);
-    GameSaveData.AddHavePoint(points);
+    GameSaveData.AddHavePoint(points - GameSaveData.GetHavePoint());
 
     var model = new GameObject("RacketModel");
     model.AddComponent<MeshRenderer>();

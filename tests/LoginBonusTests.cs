@@ -15,34 +15,14 @@ public class LoginBonusTests : SceneTest {
     NCMBServer.Reset();
     scene = FirstScene.Build();
     Engine.StepUntil(() => Time.frameCount > 1 && !scene.GetFadeFlg(), 300);
-    Resources.Add("RoginBonusDialog", BonusPrefab());
-    Resources.Add("RoginBonusPointText", Prefab<TextMesh>("RoginBonusPointText").gameObject);
-    Resources.Add("RoginBonusCheckMark", Prefab<tk2dSprite>("RoginBonusCheckMark").gameObject);
   }
 
   public override void Dispose() { NCMBServer.Reset(); base.Dispose(); }
 
-  static T Prefab<T>(string name) where T : Component => new GameObject(name).AddComponent<T>();
-
-  static GameObject BonusPrefab() {
-    var go = Make("RoginBonusDialog");
-    var bonus = Add<RoginBonus>(go);
-    var dialog = Make("GetPointDialog", go.transform);
-    var frame = Make("Frame", dialog.transform);
-    Add<tk2dSlicedSprite>(frame);
-    Add<BoxCollider>(frame);
-    frame.SetActive(true);
-    Set(bonus, "getPointDialog", dialog);
-    Scene.Wire(bonus);
-    foreach (Transform child in go.transform) child.gameObject.SetActive(true);
-    go.SetActive(true);
-    return go;
-  }
-
   // The server's clock at noon of that day.
   static void ServerDay(int year, int month, int day) => NCMBServer.ClockOffset = new DateTime(year, month, day, 12, 0, 0) - DateTime.Now;
 
-  // The title's start: the bonus dialog from its prefab, told what to do when it opens and ends.
+  // The title's start: the bonus dialog from the first scene's prefab, told what to do when it opens and ends.
   RoginBonus OpenBonus() {
     var title = scene.transform.Find("Scene_Title(Clone)");
     var bonus = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("RoginBonusDialog"), title.position, Quaternion.identity, title)).GetComponent<RoginBonus>();

@@ -2,44 +2,18 @@
 using UnityEngine;
 using Xunit;
 
-// The title as the program reaches it: the first scene's root, the title screen's script loaded by
-// SceneManager from its prefab, the login bonus (offline: it closes at once) and the house ads'
-// app list (the first scene's) that the title's recommend button draws from.
+// The title as the program reaches it: the first scene's root with the title's prefab and what the
+// title opens (the first scene's), offline so that the login bonus closes at once.
 public static class TitleScreen {
   public static SceneManager Start(out Scene_Title title) {
     Application.internetReachability = NetworkReachability.NotReachable;
-    Prefab(Scene.Create<Scene_Title>("Scene_Title"));
-    Prefab(Scene.Create<RoginBonus>("RoginBonusDialog"));
     var scene = FirstScene.Build();
     var ads = SingletonCustom<HouseAdManager>.Instance;
-    HelpPages(2);
     Engine.StepUntil(() => Time.frameCount > 1 && !scene.GetFadeFlg(), 300);
     title = scene.transform.Find("Scene_Title(Clone)").GetComponent<Scene_Title>();
     Engine.Step(60);
     ads.ShowRecommendNative(false);              // the player closes the start ad, if one came up
     return scene;
-  }
-
-  // A prefab handed to Resources under its name, switched on as its copies start.
-  public static T Prefab<T>(T _script) where T : Component {
-    Resources.Add(_script.name, _script.gameObject);
-    _script.gameObject.SetActive(true);
-    return _script;
-  }
-
-  // Scene_Help's pages as its scene holds them (pictures and the page marks under them).
-  public static Scene_Help HelpPages(int _num) {
-    var help = SingletonCustom<Scene_Help>.Instance;
-    var marks = new GameObject[_num];
-    for (int i = 0; i < _num; i++) {
-      marks[i] = new GameObject("Page" + i);
-      marks[i].SetActive(false);
-      marks[i].transform.SetParent(help.transform, false);
-    }
-    Scene.Set(help, "helpSpriteJp", new Sprite[_num]);
-    Scene.Set(help, "helpSpriteEn", new Sprite[_num]);
-    Scene.Set(help, "mSelectedIconList", marks);
-    return help;
   }
 
   public static bool Reach(SceneManager _scene, SceneManager.SceneType _type) =>
@@ -130,7 +104,7 @@ public class MenuTests : SceneTest {
     }
     Set(area, "selectBtnList", buttons);
     Set(area, "helpPage", new[] { Make("HelpPage", area.transform) });
-    TitleScreen.Prefab(area);
+    FirstScene.Prefab(area);
     _scene.NextScene(SceneManager.SceneType.AREA_SELECT);
     Assert.True(TitleScreen.Reach(_scene, SceneManager.SceneType.AREA_SELECT));
     return _scene.transform.Find("Scene_AreaSelect(Clone)").GetComponent<Scene_AreaSelect>();
@@ -187,7 +161,7 @@ public class MenuTests : SceneTest {
   // The racket select screen's prefab: the racket models of the list, the button and coming-soon
   // prefabs it lays out, the two player buttons and marks and the three rarity stars.
   static Scene_RacketSelect RacketSelect() {
-    var button = TitleScreen.Prefab(Scene.Create<RacketSelectButton>("RacketSelectButton"));
+    var button = FirstScene.Prefab(Scene.Create<RacketSelectButton>("RacketSelectButton"));
     var select = Scene.Create<Scene_RacketSelect>("Scene_RacketSelect");
     var list = (RacketListManager)Get(select, "racketListManager");
     for (int i = 0; i < GameDataParams.GetRacketNum(); i++) {
@@ -199,7 +173,7 @@ public class MenuTests : SceneTest {
       list.objList.Add(model);
     }
     Set(select, "selectButtonPre", button);
-    Set(select, "comingSoonPre", TitleScreen.Prefab(Scene.Create<RacketSelectComingSoon>("RacketSelectComingSoon")));
+    Set(select, "comingSoonPre", FirstScene.Prefab(Scene.Create<RacketSelectComingSoon>("RacketSelectComingSoon")));
     Set(select, "playerButton", new[] { Scene.Create<tk2dButtonController>("Player1", select.transform), Scene.Create<tk2dButtonController>("Player2", select.transform) });
     Set(select, "playerMark", new[] { Scene.Create<tk2dSpriteController>("Mark1", select.transform), Scene.Create<tk2dSpriteController>("Mark2", select.transform) });
     Set(select, "helpPage", new[] { Make("HelpPage", select.transform) });
@@ -212,7 +186,7 @@ public class MenuTests : SceneTest {
       g.gameObject.SetActive(true);
       Set(manager, gauge, g);
     }
-    return TitleScreen.Prefab(select);
+    return FirstScene.Prefab(select);
   }
 
   [Fact]
@@ -291,7 +265,7 @@ public class MenuTests : SceneTest {
     Set(court, "pageArrowBtn", new[] { Scene.Create<tk2dButtonController>("Left", court.transform), Scene.Create<tk2dButtonController>("Right", court.transform) });
     ((ScrollManager)Get(court, "scrollManager")).mAutoScrollAnchor = new Vector3[2];
     court.gameObject.SetActive(false);
-    TitleScreen.Prefab(menu);
+    FirstScene.Prefab(menu);
   }
 
   [Fact]

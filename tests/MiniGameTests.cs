@@ -7,10 +7,12 @@ using Xunit;
 
 public class MiniGameTests : SceneTest {
   // The mini game screen as its scene holds it: three targets worth 50, 100 and 150 points, the
-  // table frame, the racket models and the ball on the layer the racket checks.
-  static Scene_MiniGame Open() {
+  // table frame, the racket models and the ball on the layer the racket checks; opened from the
+  // title with the given points.
+  static Scene_MiniGame Open(int points = 0) {
     var root = FirstScene.Build();
     Engine.StepUntil(() => Time.frameCount > 1 && !root.GetFadeFlg(), 300);
+    GameSaveData.AddHavePoint(points - GameSaveData.GetHavePoint());
 
     var model = new GameObject("RacketModel");
     model.AddComponent<MeshRenderer>();
@@ -84,8 +86,7 @@ public class MiniGameTests : SceneTest {
 
   [Fact]
   public void ATargetHitAfterTheTossAddsItsPoints() {
-    GameSaveData.AddHavePoint(1000);
-    var game = Open();
+    var game = Open(1000);
     game.ClickStartButton();
     // The first toss flies past the racket; the next one comes and is hit.
     var ball = (MiniGameBall)Get(game, "ball");

@@ -16,6 +16,7 @@ public class ResultTests : SceneTest {
   [Fact]
   public void ALostRunAddsItsPointsKeepsTheAreaRecordAndThePointDialogPaysTheVideoBonus() {
     MatchScene.Start();
+    int had = GameSaveData.GetHavePoint();
     var mgm = CAC.MGM;
     mgm.ArrayPoint = new[] { 3, 1 };
     CAC.LM.AddPoint(0);                                      // area 1 cleared
@@ -24,7 +25,7 @@ public class ResultTests : SceneTest {
     Assert.True(Engine.StepUntil(() => Dialog.IsOpen(), 600));   // retry with a video?
     Dialog.ClickButton(1);                                   // no
     Assert.True(CAC.LM.IsShowResult());
-    Assert.Equal(60, GameSaveData.GetHavePoint());
+    Assert.Equal(had + 60, GameSaveData.GetHavePoint());
     Assert.Equal(0, GameSaveData.GetSingleAreaPoint());
     Assert.Equal(2, GameSaveData.GetHighestReachingArea());
 
@@ -32,13 +33,13 @@ public class ResultTests : SceneTest {
     var result = Object.FindObjectOfType<Result>();
     result.ClickPoingGet();
     Assert.True(points.IsOpenDialog());
-    Assert.Equal("60P", ((TextMesh)Get(points, "mHavePointText")).text);
+    Assert.Equal($"{had + 60}P", ((TextMesh)Get(points, "mHavePointText")).text);
     points.ClickMovieAdButton();
-    Assert.True(Engine.StepUntil(() => GameSaveData.GetHavePoint() == 160, 300));
-    Assert.Equal("160P", ((TextMesh)Get(points, "mHavePointText")).text);
+    Assert.True(Engine.StepUntil(() => GameSaveData.GetHavePoint() == had + 160, 300));
+    Assert.Equal($"{had + 160}P", ((TextMesh)Get(points, "mHavePointText")).text);
     points.ClickMovieAdButton();                             // the next video only after a while
     Step(60);
-    Assert.Equal(160, GameSaveData.GetHavePoint());
+    Assert.Equal(had + 160, GameSaveData.GetHavePoint());
     points.DialogContract();
     Assert.True(Engine.StepUntil(() => !points.IsOpenDialog(), 120));
     NoScriptErrors();
@@ -49,6 +50,7 @@ public class ResultTests : SceneTest {
     GameSaveData.SetHighestReachingArea(5);
     GameSaveData.SetSelectArea(2);
     var scene = MatchScene.Start();
+    int had = GameSaveData.GetHavePoint();
     var mgm = CAC.MGM;
     LoseTheArea();
     Assert.True(Engine.StepUntil(() => Dialog.IsOpen(), 600));
@@ -62,7 +64,7 @@ public class ResultTests : SceneTest {
     LoseTheArea();
     Assert.True(Engine.StepUntil(() => CAC.LM.IsShowResult(), 600));
     Assert.False(Dialog.IsOpen());                           // one retry only
-    Assert.Equal(30, GameSaveData.GetHavePoint());
+    Assert.Equal(had + 30, GameSaveData.GetHavePoint());
     Assert.Equal(5, GameSaveData.GetHighestReachingArea());
     Assert.Equal(0, GameSaveData.GetVideoContinue());
     NoScriptErrors();
