@@ -258,6 +258,14 @@ public class NiftyNetwork : SingletonCustom<NiftyNetwork>
     }
 
     /// <summary>
+    /// 登録したユーザーをサーバーから消し、端末の登録（IDと登録済み）と myData を消す
+    /// </summary>
+    public void CallDeleteUserData(CallBackData _callBack)
+    {
+        StartCoroutine(_CallDeleteUserData(_callBack));
+    }
+
+    /// <summary>
     /// 登録したユーザーをサーバーから読んで myData に入れる（未登録なら何もせず成功）
     /// </summary>
     public void CallLogin(CallBackData _callBack)
@@ -424,6 +432,31 @@ public class NiftyNetwork : SingletonCustom<NiftyNetwork>
         }
 
         myData.editableTime = editableTime;
+        End(_callBack, data, RESULT.SUCCESS);
+    }
+
+    private IEnumerator _CallDeleteUserData(CallBackData _callBack)
+    {
+        accessCount++;
+        yield return null;
+
+        ReturnData data = new ReturnData();
+
+        NCMBObject user = new NCMBObject(CLASS_USER);
+        user.ObjectId = GetUserId();
+        Request delete = Delete(user);
+        while (!delete.end) yield return null;
+        if (delete.error != null)
+        {
+            End(_callBack, data, RESULT_TYPE.FAILED);
+            yield break;
+        }
+
+        myData = new UserData { userId = string.Empty, userName = string.Empty };
+        PlayerPrefs.DeleteKey(PREF_USER_ID);
+        PlayerPrefs.DeleteKey(PREF_SIGN_UP);
+        PlayerPrefs.Save();
+
         End(_callBack, data, RESULT.SUCCESS);
     }
 
@@ -780,6 +813,17 @@ public class NiftyNetwork : SingletonCustom<NiftyNetwork>
     {
         Request request = new Request();
         _obj.SaveAsync((NCMBException _error) =>
+        {
+            request.error = _error;
+            request.end = true;
+        });
+        return request;
+    }
+
+    private Request Delete(NCMBObject _obj)
+    {
+        Request request = new Request();
+        _obj.DeleteAsync((NCMBException _error) =>
         {
             request.error = _error;
             request.end = true;

@@ -303,6 +303,29 @@ public class OnlineProfile : MonoBehaviour
 
     public void DeleteData()
     {
+        if (SingletonCustom<NiftyNetwork>.Instance.GetAccessFlg()) return;
+
+        SingletonCustom<NiftyNetwork>.Instance.CallDeleteUserData(new NiftyNetwork.CallBackData(
+            (NiftyNetwork.ReturnData _data) => {
+                sceneOnline.accessDialog.Hide();
+
+                if (_data.result == NiftyNetwork.RESULT_TYPE.FAILED)
+                {
+                    sceneOnline.accessFailedDialog.Show(OnlineAccessFailedDialog.FAILED_TYPE.NONE);
+
+                    return;
+                }
+
+                //不在時の対戦の比較用の戦績も消して、未登録から始める
+                PlayerPrefs.DeleteKey("DEFINE_BEFORE_WIN");
+                PlayerPrefs.DeleteKey("DEFINE_BEFORE_LOSE");
+                PlayerPrefs.DeleteKey("DEFINE_BEFORE_DRAW");
+                sceneOnline.ToStart();
+            } )
+        );
+
+        //アクセス中ダイアログを出す
+        sceneOnline.accessDialog.Show(false);
     }
 
     void ClickSelect()

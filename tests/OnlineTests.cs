@@ -370,6 +370,38 @@ public class OnlineTests : SceneTest {
   }
 
   [Fact]
+  public void DeletingTheProfileRemovesThePlayerFromTheServerAndStartsOverAsANewPlayer() {
+    string other = SaveUser("ほか", 26, 3);
+    string me = SaveUser("わたし", 12, 9);
+    SignedUpAs(me);
+    OpenOnline();
+    var online = Find<Scene_Online>();
+    online.helpDialog.ClickHide();
+    Call(Find<OnlineMain>(), "ClickProfile");
+    Step(60);
+    online.helpDialog.ClickHide();
+    var profile = Find<OnlineProfile>();
+    Call(profile, "ClickDelete");
+    Step(10);
+    Assert.Equal(OnlineEditableDialog.DIALOG_TYPE.EDITABLE_DELETE, online.editableDialog.dialogType);
+    online.editableDialog.ClickYes();
+    Step(60);
+
+    NCMBException gone = null;
+    new NCMBObject("UserData") { ObjectId = me }.FetchAsync(e => gone = e);
+    Assert.NotNull(gone);
+    Assert.Equal("ほか", Fetch("UserData", other)["userName"]);
+    Assert.Equal(("", 0, 0), (NiftyNetwork.Instance.GetUserId(), PlayerPrefs.GetInt("DEFINE_SIGN_UP"), PlayerPrefs.GetInt("DEFINE_BEFORE_WIN")));
+    Assert.True(profile.IsActive());
+    Assert.Equal(Scene_Online.STATE_TYPE.PROFILE, online.StateType);
+    Assert.False(((GameObject)Get(profile, "deleteBt")).activeSelf);
+    Call(profile, "ClickEntry");
+    Step(10);
+    Assert.Equal(OnlineEditableDialog.DIALOG_TYPE.EDITABLE_EDIT_FIRST_CHECK, online.editableDialog.dialogType);
+    NoScriptErrors();
+  }
+
+  [Fact]
   public void WithoutTheServerTheFailureDialogShowsAndLeadsBackToTheTitle() {
     Application.internetReachability = NetworkReachability.NotReachable;
     OpenOnline();

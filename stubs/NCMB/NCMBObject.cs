@@ -56,6 +56,14 @@ namespace NCMB {
       callback?.Invoke(error);
     }
 
+    // Removes the object of this objectId from the store.
+    public void DeleteAsync(NCMBCallback callback) {
+      NCMBException error = NCMBServer.CheckConnection();
+      if (error == null && (ObjectId == null || !NCMBServer.Class(className).Remove(ObjectId)))
+        error = new NCMBException("E404001", "No data available.");
+      callback?.Invoke(error);
+    }
+
     // The value of a key for queries: objectId is the object's id.
     internal static object Value(string objectId, Dictionary<string, object> saved, string key) {
       if (key == "objectId") return objectId;
