@@ -16,15 +16,16 @@ public static class Program {
     ShowTitle(title);
 
     var bonus = title.GetComponentInChildren<RoginBonus>();
+    var listBack = (GameObject)Scene.Get(bonus, "dialogBack");
     var pointDialog = (GameObject)Scene.Get(bonus, "getPointDialog");
-    if (((GameObject)Scene.Get(bonus, "dialogBack")).activeSelf) {
+    if (listBack.activeSelf) {
       Wait(() => pointDialog.activeSelf);
       Console.WriteLine($"login bonus: {((TextMesh)Scene.Get(bonus, "getPointText")).text}");
       Engine.Step(90);
       bonus.ClickCloseGetPointDialog();
       Wait(() => !pointDialog.activeSelf);
       bonus.CloseListDialog();
-      Wait(() => !((GameObject)Scene.Get(bonus, "dialogBack")).activeSelf);
+      Wait(() => !listBack.activeSelf);
     }
     Engine.Step(60);
     var house = SingletonCustom<HouseAdManager>.Instance;
