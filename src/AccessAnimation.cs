@@ -91,6 +91,7 @@ public class AccessAnimation : MonoBehaviour {
 
 	public void EndAnimation() {
 		startFlg = false;
+		CancelInvoke("ReboundBall");
 	}
 
 	private void OnDisable() {
