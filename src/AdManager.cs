@@ -1379,7 +1379,7 @@ public class AdManager : MonoBehaviour
     public void HandlePlacementRequestFailure(TJPlacement placement, string error)
     {
         // 広告がまだ表示されていないとき.
-        if (placement.IsContentAvailable() && placement.GetName() == TAPJOY_OFFERWALL_PLACEMENT_NAME)
+        if (!placement.IsContentAvailable() && placement.GetName() == TAPJOY_OFFERWALL_PLACEMENT_NAME)
         {
             tapjoyOfferWall.RequestContent();
         }
@@ -1677,6 +1677,7 @@ public class AdManager : MonoBehaviour
             string _id = FDP_UNIT_ID_ANDROID;
         
 
+        if ( adMobBannerView != null ) adMobBannerView.Destroy();
         adMobBannerView = new BannerView(_id, AdSize.Banner, AdPosition.Bottom);
         AdRequest _request = new AdRequest.Builder().Build();
         adMobBannerView.LoadAd(_request);
@@ -1714,6 +1715,7 @@ public class AdManager : MonoBehaviour
         {
             if ( !adMobInterstitialAd.IsLoaded() )
             {
+                adMobInterstitialAd.Destroy();
                 string _id = DFP_UNIT_INST_ID_ANDROID;
                
                 adMobInterstitialAd = new InterstitialAd(_id);
@@ -1933,6 +1935,7 @@ public class AdManager : MonoBehaviour
 
     private static int getDensitySize(int size)
     {
+        if (Application.platform != RuntimePlatform.Android) return size;
         AndroidJavaObject metrics = new AndroidJavaObject("android.util.DisplayMetrics");
         AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
         AndroidJavaObject activity = jc.GetStatic<AndroidJavaObject>("currentActivity");
