@@ -23,13 +23,19 @@ public class AutoDestroyMaterials : MonoBehaviour {
 
 			var list2 = this.GetComponentsInChildren<ParticleSystem>();
 			for( int i = 0; i < list2.Length; i++ ) {
-				list2[i].gameObject.AddComponent<AutoDestroyMaterials>().IsRoot = false;
+				if( list2[i].GetComponent<Renderer>() == null ) {
+					list2[i].gameObject.AddComponent<AutoDestroyMaterials>().IsRoot = false;
+				}
 			}
 		}
 	}
 
 	private void OnDestroy() {
 		
+		if( IsRoot ) {
+			return;
+		}
+
 		var rd = this.GetComponent<Renderer>();
 
 		if( rd != null && rd.materials != null ) {
