@@ -34,6 +34,7 @@ public class Balloon : MonoBehaviourExtension {
 
   private readonly float TEXT_BASE_SIZE   = 72;
   private readonly float TEXT_OFFSET      = 38;
+  private int[] balloonSerial;
 
 
   public	void	Init(){
@@ -81,11 +82,16 @@ public class Balloon : MonoBehaviourExtension {
   private void BalloonMove(int _idx)
   {
     arrayRootBalloon[_idx].transform.SetLocalScale (0, 0, 1);
+    if (balloonSerial == null) {
+      balloonSerial = new int[arrayRootBalloon.Length];
+    }
+    int serial = ++balloonSerial[_idx];
 
     // The timeline starts after a random 0 to 0.1 s: the balloon grows over 0.5 s, begins
     // shrinking at 1.4 s over 0.1 s, and at 1.51 s its tweens stop, its scale is zeroed and it is
     // deactivated. Both inner waits start at the same moment.
     WaitAfterExec (Random.Range (0.0f, 0.1f), () => {
+      if (balloonSerial[_idx] != serial) return;
       iTween.ScaleTo (arrayRootBalloon [_idx].gameObject, iTween.Hash (
         iTween.PARAM_LIST.X, 1.0f,
         iTween.PARAM_LIST.Y, 1.0f,
@@ -93,6 +99,7 @@ public class Balloon : MonoBehaviourExtension {
         iTween.PARAM_LIST.EASE_TYPE, iTween.EaseType.easeOutBack));
 
       WaitAfterExec (1.4f, () => {
+        if (balloonSerial[_idx] != serial) return;
         iTween.ScaleTo (arrayRootBalloon [_idx].gameObject, iTween.Hash (
           iTween.PARAM_LIST.X, 0f,
           iTween.PARAM_LIST.Y, 0f,
@@ -101,6 +108,7 @@ public class Balloon : MonoBehaviourExtension {
       });
 
       WaitAfterExec (0.11f + 1.4f, () => {
+        if (balloonSerial[_idx] != serial) return;
         iTween.Stop (arrayRootBalloon [_idx].gameObject);
         arrayRootBalloon [_idx].transform.SetLocalScale (0, 0, 1);
         arrayRootBalloon [_idx].gameObject.SetActive (false);
