@@ -57,10 +57,13 @@ public class BattleStartProduction : MonoBehaviour
 
     private void OnEnable()
     {
-        if (userNameBackDefPosX == null) userNameBackDefPosX = new float[userNameBack.Length];
-        for (int i = 0; i < userNameBack.Length; ++i)
+        if (userNameBackDefPosX == null)
         {
-            userNameBackDefPosX[i] = userNameBack[i].transform.localPosition.x;
+            userNameBackDefPosX = new float[userNameBack.Length];
+            for (int i = 0; i < userNameBack.Length; ++i)
+            {
+                userNameBackDefPosX[i] = userNameBack[i].transform.localPosition.x;
+            }
         }
         Reset();
     }
@@ -199,10 +202,6 @@ public class BattleStartProduction : MonoBehaviour
         fade.ColorA = 0f;
 
 
-        for (int i = 0; i < userNameBack.Length; ++i)
-        {
-            userNameBackDefPosX[i] = userNameBack[i].transform.localPosition.x;
-        }
         for (int i = 0; i < userNameBack.Length; ++i)
         {
             iTween.Stop(userNameBack[i].gameObject);
