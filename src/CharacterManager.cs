@@ -449,6 +449,11 @@ public class CharacterManager : SingletonCustom<CharacterManager>
     {
         if (_isVisible == true)
         {
+            //通常演出中は、まばたきさせる
+            if (faceType == FaceType.NORMAL)
+            {
+                StartBlink();
+            }
             if (_isFade == true)
             {
                 caddieSprite.gameObject.SetActive(true);
