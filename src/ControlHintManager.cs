@@ -127,13 +127,13 @@ public class ControlHintManager : MonoBehaviour
         switch (tossHintState)
         {
             case TossHintState.FADE_IN:
-                tossHintTime = singleFinger.ColorA;
+                tossHintTime = (1f - singleFinger.ColorA) * tossHintFadeTime;
                 break;
             case TossHintState.MOVE:
                 tossHintTime = 0f;
                 break;
             case TossHintState.FADE_OUT:
-                tossHintTime = 1f - singleFinger.ColorA;
+                tossHintTime = (1f - singleFinger.ColorA) * tossHintFadeTime;
                 break;
         }
         tossHintState = TossHintState.STOP;
