@@ -1511,7 +1511,7 @@ public class CpuArtificialIntelligence : MonoBehaviour
     /// </summary>
     private bool CheckMissBall(float _height = 2.0f) {
         ballBoundPos[(int)BallType.TOP_POS].y      = CalcManager.GetVelocityTopPos(ball.Rigid.velocity.y, ball.transform.position.y, Physics.gravity.y, true);
-        return ballBoundPos[(int)BallType.TOP_POS].y >= netPos[CPU_NO].y + _height;
+        return ballBoundPos[(int)BallType.TOP_POS].y >= netPos[CPU_NO].y + _height && IsPerCheck(strengthParameter.receiveMissPer);
     }
 
     /// <summary>
@@ -1525,14 +1525,14 @@ public class CpuArtificialIntelligence : MonoBehaviour
     /// スーパーショットを行うか
     /// </summary>
     public bool CheckSuperShot() {
-        return UnityEngine.Random.Range(0, 100) <= strengthParameter.superShotPer;
+        return UnityEngine.Random.Range(0, 100) < strengthParameter.superShotPer;
     }
 
     /// <summary>
     /// スーパーショットに返球してくるか
     /// </summary>
     public bool CheckSuperShotReturn() {
-        return UnityEngine.Random.Range(0, 100) <= strengthParameter.superShotReturnPer;
+        return UnityEngine.Random.Range(0, 100) < strengthParameter.superShotReturnPer;
     }
 
     
@@ -1540,7 +1540,7 @@ public class CpuArtificialIntelligence : MonoBehaviour
     /// スマッシュにレシーブ失敗するか
     /// </summary>
     public bool CheckSmashReceiveMissPre() {
-        return UnityEngine.Random.Range(0, 100) <= strengthParameter.smashReceiveMissPre;
+        return UnityEngine.Random.Range(0, 100) < strengthParameter.smashReceiveMissPre;
     }
 
     /// <summary>
