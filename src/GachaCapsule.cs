@@ -64,7 +64,7 @@ public class GachaCapsule : MonoBehaviour {
         Rigid.AddForce( Vector3.forward * 2f ,ForceMode.VelocityChange );
 
         effect = Instantiate( capsuleList.hitEffectPrefab );
-        capsuleList.transform.parent = transform;
+        effect.transform.parent = transform;
         Vector3 pos = collision.contacts[0].point;
         pos.y++;
         pos.z -= 0.6f;
@@ -73,8 +73,9 @@ public class GachaCapsule : MonoBehaviour {
     }
 
     private IEnumerator _Effect() {
+        GameObject target = effect;
         yield return new WaitForSeconds( 0.5f );
-        Destroy( effect );
+        Destroy( target );
     }
 
     public void Freeze () {
