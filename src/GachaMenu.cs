@@ -53,7 +53,7 @@ public class GachaMenu : MonoBehaviour {
 
     private IEnumerator _Show () {
         if( active.activeSelf ) {
-            yield return null;
+            yield break;
         }
 		
         active.SetActive( true );
