@@ -215,7 +215,7 @@ public class LoseProduction : MonoBehaviour
 
 		Fade(navigatorBack, 0f, 0.5f);
 		yield return new WaitForSeconds(0.5f);
-		navigatorBack.gameObject.SetActive(true);
+		navigatorBack.gameObject.SetActive(false);
 
 		// 背景のタッチ待ち
 		while(!SingletonCustom<TouchManager>.Instance.CheckHitObject(back.gameObject, 0))
