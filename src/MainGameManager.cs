@@ -84,8 +84,8 @@ public class MainGameManager : SingletonCustom<MainGameManager> {
 			this.SingleAreaNum = int.Parse( resumeGameData[ 0 ] );
 			this.arrayPoint[ CAC.MRM.MAIN_PLAYER_RACKET_NO ] = int.Parse( resumeGameData[ 1 ] );
 			this.arrayPoint[ CAC.MRM.CPU_RACKET_NO ] = int.Parse( resumeGameData[ 2 ] );
-			CAC.MRM.AddSuperGauge( CAC.MRM.MAIN_PLAYER_RACKET_NO, float.Parse( resumeGameData[ 3 ] ), true );
-			CAC.MRM.AddSuperGauge( CAC.MRM.CPU_RACKET_NO, float.Parse( resumeGameData[ 4 ] ), true );
+			CAC.MRM.AddSuperGauge( CAC.MRM.MAIN_PLAYER_RACKET_NO, float.Parse( resumeGameData[ 3 ], System.Globalization.CultureInfo.InvariantCulture ), true );
+			CAC.MRM.AddSuperGauge( CAC.MRM.CPU_RACKET_NO, float.Parse( resumeGameData[ 4 ], System.Globalization.CultureInfo.InvariantCulture ), true );
 			if ( resumeGameData.Length > 5 ) {
 				GameSaveData.SetSelectRacketNo( int.Parse( resumeGameData[ 5 ] ), ( GameSaveData.RACKET_COLOR_TYPE )int.Parse( resumeGameData[ 6 ] ), -1, true );
 			}
@@ -433,8 +433,8 @@ public class MainGameManager : SingletonCustom<MainGameManager> {
 			this.SingleAreaNum													+ "," +
 			this.arrayPoint[ CAC.MRM.MAIN_PLAYER_RACKET_NO ]					+ "," + 
 			this.arrayPoint[ CAC.MRM.CPU_RACKET_NO ]							+ "," + 
-			CAC.MRM.SuperGaugeList[ CAC.MRM.MAIN_PLAYER_RACKET_NO ].GetGaugeValue()	+ "," +
-			CAC.MRM.SuperGaugeList[ CAC.MRM.CPU_RACKET_NO ].GetGaugeValue()		+ "," +
+			CAC.MRM.SuperGaugeList[ CAC.MRM.MAIN_PLAYER_RACKET_NO ].GetGaugeValue().ToString( System.Globalization.CultureInfo.InvariantCulture )	+ "," +
+			CAC.MRM.SuperGaugeList[ CAC.MRM.CPU_RACKET_NO ].GetGaugeValue().ToString( System.Globalization.CultureInfo.InvariantCulture )		+ "," +
 			GameSaveData.GetSelectRacketNo()									+ "," +
 			( int )GameSaveData.GetSelectRacketColor()
 			);
