@@ -341,7 +341,9 @@ public class MiniGameBall : MonoBehaviour {
     /// </summary>
     public void Standby(bool _is_toss_serve = false) {
         for (int i = 0; i < arrayTrail.Length; i++) {
-            arrayTrail[i].time = 0.75f;
+            if (arrayTrail[i] != null) {
+                arrayTrail[i].time = 0.75f;
+            }
         }
 
         Rigid.useGravity = true;
