@@ -85,7 +85,7 @@ public class OnlineProfileUser : MonoBehaviour
     private void Update()
     {
         workName = textName.text;
-        workAge = int.Parse(textAge.text);
+        int.TryParse(textAge.text, out workAge);
 
         if (0.0f < seInterval)
         {
@@ -179,7 +179,7 @@ public class OnlineProfileUser : MonoBehaviour
             gender = 1;
         }
 
-        age = int.Parse(textAge.text);
+        int.TryParse(textAge.text, out age);
 
         sceneOnline.myData.name = name;
         sceneOnline.myData.gender = gender;

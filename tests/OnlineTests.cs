@@ -184,6 +184,8 @@ public class OnlineTests : SceneTest {
 
     name.text = "たろう";
     user.NameCheck();
+    // The age field left empty saves as 0.
+    ((InputField)Get(user, "textAge")).text = "";
     Call(profile, "ClickEntry");
     Step(10);
     Assert.Equal(OnlineEditableDialog.DIALOG_TYPE.EDITABLE_EDIT_FIRST_CHECK, online.editableDialog.dialogType);
@@ -194,6 +196,7 @@ public class OnlineTests : SceneTest {
     Assert.NotEqual("", id);
     Assert.Equal(1, PlayerPrefs.GetInt("DEFINE_SIGN_UP"));
     Assert.Equal("たろう", Fetch("UserData", id)["userName"]);
+    Assert.Equal(0, Fetch("UserData", id)["age"]);
     Assert.True(Find<OnlineMain>().IsActive());
     Assert.Equal(Scene_Online.STATE_TYPE.MAIN, online.StateType);
     NoScriptErrors();
