@@ -22,6 +22,7 @@ public class OnlineRewardListManager : MonoBehaviour
 
 	private bool isCreateRacket;
 	private GameObject[] racketObjs;
+	private Coroutine closeCoroutine;
 
 	//ダイアログアニメーション時間
 	private float DIALOG_SCALE_TIME = 0.2f;
@@ -42,6 +43,11 @@ public class OnlineRewardListManager : MonoBehaviour
 			mSettledMark [i].SetActive (OnlineRewardManager.IsAlreadyGetReward (i));
 		}
 
+
+		if (closeCoroutine != null) {
+			StopCoroutine (closeCoroutine);
+			closeCoroutine = null;
+		}
 
 		mRewardDialog.SetActive(true);
 		CalcManager.mCalcVector3.x = CalcManager.mCalcVector3.y = 0.01f;
@@ -98,7 +104,7 @@ public class OnlineRewardListManager : MonoBehaviour
 
 		mBackBlock.SetActive(false);
 
-		StartCoroutine (_CloseDialog ());
+		closeCoroutine = StartCoroutine (_CloseDialog ());
 	}
 
 	public IEnumerator _CloseDialog()
