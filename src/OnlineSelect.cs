@@ -27,6 +27,7 @@ public class OnlineSelect : MonoBehaviour {
     private GameObject[] selectPenObj = new GameObject[GameDataParams.GetRacketNum()];
     public List<int> openPenList;
     private int workPen;
+    private int workColor;
     private int page;
     private int pageMax;
     [SerializeField]                    MeshRenderer selectObjRenderer;
@@ -78,6 +79,7 @@ public class OnlineSelect : MonoBehaviour {
         }
 
         sceneOnline.myData.kindPen = workPen;
+        sceneOnline.myData.penColor = workColor;
         sceneOnline.ToProfile(0.5f);
     }
 
@@ -226,6 +228,7 @@ public class OnlineSelect : MonoBehaviour {
         sceneOnline.StateTypeBefore = sceneOnline.StateType;
         sceneOnline.StateType = Scene_Online.STATE_TYPE.SELECT;
         workPen = sceneOnline.myData.kindPen;
+        workColor = sceneOnline.myData.penColor;
 
         openPenList = new List<int>();
 
@@ -237,7 +240,7 @@ public class OnlineSelect : MonoBehaviour {
                 openPenList.Add(no);
             }
         }
-        pageMax = openPenList.Count / 12;
+        pageMax = (openPenList.Count - 1) / 12;
         for (int i = 0; i < openPenList.Count; i++)
         {
             if (openPenList[i] == sceneOnline.myData.kindPen)
