@@ -101,7 +101,7 @@ public class PointGetManager : SingletonCustom<PointGetManager> {
 		iTween.ScaleTo(mDialogAnchor, iTween.Hash(iTween.PARAM_LIST.X, 0f, iTween.PARAM_LIST.Y, 0f, iTween.PARAM_LIST.TIME, 0.0f));
 		iTween.ScaleTo(mDialogAnchor, iTween.Hash(iTween.PARAM_LIST.X, 1f, iTween.PARAM_LIST.Y, 1f, iTween.PARAM_LIST.TIME, 0.5f, iTween.PARAM_LIST.EASE_TYPE, iTween.EaseType.easeOutBack));
 
-		StartCoroutine(_OpenDialogFinish());
+		StartCoroutine("_OpenDialogFinish");
 	}
 
 	public IEnumerator _OpenDialogFinish()
@@ -114,6 +114,7 @@ public class PointGetManager : SingletonCustom<PointGetManager> {
 	{
 
 		iTween.ScaleTo(mDialogAnchor, iTween.Hash(iTween.PARAM_LIST.X, 0f, iTween.PARAM_LIST.Y, 0f, iTween.PARAM_LIST.TIME, 0.5f, iTween.PARAM_LIST.EASE_TYPE, iTween.EaseType.easeInBack));
+		StopCoroutine("_OpenDialogFinish");
 		mDialogShowFlg	= false;
 		StartCoroutine(DialogClose());
 
