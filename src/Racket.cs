@@ -602,7 +602,7 @@ public class Racket : MonoBehaviourExtension
         }
 
         //移動
-        transform.position = Vector3.Lerp(pos, transform.position, 10f * Time.deltaTime);
+        transform.position = Vector3.Lerp(transform.position, pos, 10f * Time.deltaTime);
 
         //constantsActionからhitAreaを参照しに来た時、最新のpositionのみが参照可能なので、hitAreaの角度補正をこちらに書く訳にいかず・・・
 
@@ -699,7 +699,7 @@ public class Racket : MonoBehaviourExtension
         HitCheckHeight = hitAreaData.size.y;
 
         //前方に向かってキャストする
-        hitAreaData.hit = Physics.BoxCast(HitCheckColCenterPos - checkPoint.forward * CHECK_LENGTH, hitAreaData.size, checkPoint.forward, out ballHitData, transform.rotation, CHECK_LENGTH, checkLayer);
+        hitAreaData.hit = Physics.BoxCast(HitCheckColCenterPos - checkPoint.forward * CHECK_LENGTH, hitAreaData.size * 0.5f, checkPoint.forward, out ballHitData, transform.rotation, CHECK_LENGTH, checkLayer);
 
         //前方へのキャストで当たらなかった場合は、ラケットの位置で判定領域の重なりを調べる
         if (!hitAreaData.hit)
