@@ -613,7 +613,7 @@ public class Result : MonoBehaviourExtension
 		{
 			select_character = (GameSaveData.CharacterType)Random.Range( 0, 2 );
 		}
-		SingletonCustom<CharacterManager>.Instance.Show( (int)select_character, networkCharAnchor.transform.position, female_face, 0.9f ,true, 0.2f);
+		SingletonCustom<CharacterManager>.Instance.Show( (int)select_character, tounamentCharAnchor.transform.position, female_face, 0.9f ,true, 0.2f);
 	}
 
 
