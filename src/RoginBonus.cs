@@ -56,6 +56,8 @@ public class RoginBonus : MonoBehaviour {
   private int saveGetPoint;
   private bool isWatchedVideoAd;
   private bool isCanCloseGetPointDialog;
+  private Coroutine checkMarkCoroutine;
+  private int pendingCheckMarkNo = -1;
 
   void Start () {
     listDialog.transform.SetLocalScale( 0, 0, 1 ); // x,y,z
@@ -77,8 +79,17 @@ public class RoginBonus : MonoBehaviour {
     }
   }
 
+  void OnEnable() {
+    if( pendingCheckMarkNo >= 0 ) {
+      checkMarkCoroutine = StartCoroutine( DelayAnimationCheckMark( 2, pendingCheckMarkNo ) );
+    }
+  }
+
   void OnDisable() {
-    StopCoroutine(DelayAnimationCheckMark(0,0));
+    if( checkMarkCoroutine != null ) {
+      StopCoroutine(checkMarkCoroutine);
+      checkMarkCoroutine = null;
+    }
     CancelInvoke();
   }
 
@@ -261,12 +272,15 @@ public class RoginBonus : MonoBehaviour {
 
   private void AnimationObject(int _no) {
     checkSprite[_no].gameObject.SetActive(false);
-    StartCoroutine( DelayAnimationCheckMark( 2, _no ) );
+    pendingCheckMarkNo = _no;
+    checkMarkCoroutine = StartCoroutine( DelayAnimationCheckMark( 2, _no ) );
   }
 
   // チェックマーク出現と演出
   private IEnumerator DelayAnimationCheckMark( float _delay, int _no ) {
     yield return new WaitForSeconds( _delay );
+    pendingCheckMarkNo = -1;
+    checkMarkCoroutine = null;
     checkSprite[_no].gameObject.SetActive(true);
     checkSprite[_no].transform.SetLocalScale(5, 5, 1);
 
