@@ -103,7 +103,9 @@ public class SceneManager : SingletonCustom<SceneManager> {
     if( Input.GetKeyDown( KeyCode.Escape ) ) {
       SingletonCustom<AudioManager>.Instance.SePlay( AudioManager.SE_INDEX.BUTTON_COMMON, false, 0.0f );
 
-      mLayerCloseList[ mLayerCloseList.Count - 1 ](LayerCloseType.BACK_KEY);
+      if( mLayerCloseList.Count > 0 ) {
+        mLayerCloseList[ mLayerCloseList.Count - 1 ](LayerCloseType.BACK_KEY);
+      }
       return;
     }
   }
