@@ -104,9 +104,9 @@ public class Scene_AreaSelect : MonoBehaviour
         AdManager.Instance.ShowBanner(AdManager.BANNER_POS.BOTTOM, true);
 
         // Clears the end state on every enable, so coming back to this screen re-enables scrolling
-        // and hides the touch blocker.
+        // and hides the touch blocker. Scrolling stays disabled while the help background is shown.
         isEndScene = false;
-        scrollManager.SetDisableFlg(isEndScene);
+        scrollManager.SetDisableFlg(isEndScene || helpBack.activeSelf);
         touchBlockObj.SetActive(isEndScene);
 
     }
@@ -514,6 +514,7 @@ public class Scene_AreaSelect : MonoBehaviour
 
 		// Scales the panel up to 100 with an overshoot ease, disables scrolling and always starts
 		// at the first help page.
+		CancelInvoke("CompleteHelpClose");
 		helpObj.SetActive(true);
         iTween.ScaleTo(helpObj, iTween.Hash
 		(
