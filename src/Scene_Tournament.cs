@@ -698,6 +698,24 @@ public class Scene_Tournament : MonoBehaviour
                     }
                 }
 
+                // Slots left empty, because no non-clashing entrant remained or the unranked list
+                // ran out, take what is left from the end of the unranked list, then of the ranked
+                // list, so all eight are always placed.
+                for (int i = 0; i < userPointNo.Length; i++)
+                {
+                    if (userPointNo[i] != -1) { continue; }
+                    if (notRankUserPointNoList.Count > 0)
+                    {
+                        userPointNo[i] = notRankUserPointNoList[notRankUserPointNoList.Count - 1];
+                        notRankUserPointNoList.RemoveAt(notRankUserPointNoList.Count - 1);
+                    }
+                    else if (rankUserPointNoList.Count > 0)
+                    {
+                        userPointNo[i] = rankUserPointNoList[rankUserPointNoList.Count - 1];
+                        rankUserPointNoList.RemoveAt(rankUserPointNoList.Count - 1);
+                    }
+                }
+
                 // 対戦ペア内の並びを50%で入れ替える
                 for (int i = 0; i < userPointNo.Length / 2; i++)
                 {

@@ -338,6 +338,21 @@ public class TournamentTests : SceneTest {
     NoScriptErrors();
   }
 
+  [Fact]
+  public void TheRegionalBracketPlacesAllEightWhenTheRivalsShareOnePrefecture() {
+    Start();
+    for (int i = 0; i < 7; i++) Rival("茨城" + i, 7, 3, 3);
+    OpenFromEventSelect();
+    var tournament = Entry();
+    for (int round = 0; round < 3; round++) tournament = Play(tournament, 2, 1);
+    DeclineRivalsOf(ADDRESS);
+    NextDayVisit();
+    Assert.Equal(GameSaveData.TournamentType.REGIONAL_COMPE, GameSaveData.GetNowTournamentType());
+    Assert.Equal(new[] { "わたし" }.Concat(Enumerable.Range(0, 7).Select(i => "茨城" + i)).OrderBy(n => n), Entrants().OrderBy(n => n));
+    Assert.Equal("わたし", Entrants()[PlayerSlot()]);
+    NoScriptErrors();
+  }
+
   static string DialogText() => (string)Get(DM.Instance, "mDialogText");
 
   [Fact]
