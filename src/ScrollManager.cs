@@ -830,7 +830,7 @@ public class ScrollManager : StateBaseClass {
         mScrollObj.transform.SetLocalPositionZ(_value);
     }
     public void SetPos(float _x, float _y, float _z) {
-        mScrollObj.transform.AddLocalPosition(_x, _y, _z);
+        mScrollObj.transform.SetLocalPosition(_x, _y, _z);
     }
 
     //多少増える用
