@@ -65,13 +65,13 @@ public class StageScript : MonoBehaviour {
       Destroy(patternObj);
     }
 
-    // Remembers the previous index so the loop rerolls until a different pattern comes up; on the
-    // first call patternNo is -1, so any index is accepted.
+    // Remembers the previous index so the loop rerolls until a different pattern comes up when more
+    // than one exists; on the first call patternNo is -1, so any index is accepted.
     int retryCnt = patternNo;
     do {
       patternNo = Random.Range(0, OBJECT_PATTERN_LIST.Length);
     }
-    while(patternNo == retryCnt);
+    while(patternNo == retryCnt && OBJECT_PATTERN_LIST.Length > 1);
 
     patternObj = Instantiate(OBJECT_PATTERN_LIST[patternNo], OBJECT_ANCHOR);
     // Instantiating with a parent keeps the prefab's own local offset, so the local transform is
