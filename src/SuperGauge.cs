@@ -88,7 +88,7 @@ public class SuperGauge : MonoBehaviour
 		else
 		{
 			maxMark.transform.SetLocalScale(1.0f + (1.0f + Mathf.Sin(maxMarkExpandTime)) * 0.1f,
-				1.0f + (1.0f + Mathf.Sin(maxMarkExpandTime)) * 0.1f, maxMark.transform.localPosition.z);
+				1.0f + (1.0f + Mathf.Sin(maxMarkExpandTime)) * 0.1f, maxMark.transform.localScale.z);
 			maxMarkExpandTime += Time.deltaTime * 2.25f;
 		}
 	}
