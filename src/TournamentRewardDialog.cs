@@ -146,6 +146,7 @@ public class TournamentRewardDialog : SimpleDialogBase {
 					SetDialog(pageObjList[1].page[1]);
 
 					pageObjList[1].page[1].transform.SetLocalScale(1, 1, 1);
+					SetRacketGetDialog(51);
 					GetDialog().SetActive(true);
 					pageChange.SetActive(false);
 				}
