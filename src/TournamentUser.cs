@@ -80,12 +80,12 @@ public class TournamentUser : MonoBehaviour {
 		int loseNum = GameSaveData.GetTournamentUserLose(_userNo);
 		int drawNum = GameSaveData.GetTournamentUserDraw(_userNo);
 
-		if(OnlineUserData.AchiveList.Length<=achieve1){
+		if(OnlineUserData.AchiveList.GetLength(0)<=achieve1){
 			achieve1 = OnlineUserData.CheckDefaultAchieveWinNum (winNum);
 			achieve2 = 0;
 			achieveLink = 0;
 		}
-		if (OnlineUserData.AchiveList.Length <= achieve2){
+		if (OnlineUserData.AchiveList.GetLength(0) <= achieve2){
 			achieve1 = OnlineUserData.CheckDefaultAchieveWinNum (winNum );
 			achieve2 = 0;
 			achieveLink = 0;
