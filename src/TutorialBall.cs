@@ -255,7 +255,7 @@ public class TutorialBall : MonoBehaviourExtension {
 		this.arrayTrail[ 1 ] = ( Instantiate( Resources.Load( "Trail/Trail_" + ( int )_color_type_back ), this.transform.position, Quaternion.identity, this.transform ) as GameObject ).GetComponent<TrailRenderer>();
 		this.arrayTrail[ 1 ].startWidth = 0f;
 		this.arrayTrail[ 1 ].endWidth = 0f;
-		this.arrayTrail[ 0 ].time = 0f;
+		this.arrayTrail[ 1 ].time = 0f;
 	}
 
 	/// <summary>
