@@ -173,7 +173,7 @@ public class TutorialRacket : Racket
 		if (SingletonCustom<TutorialManager>.Instance.IsWaitBasicMove == true)
 		{
 			totalMove += Mathf.Abs(vecPrevMove.x);
-			totalMove += Mathf.Abs(vecPrevMove.y);
+			totalMove += Mathf.Abs(vecPrevMove.z);
 			if (totalMove >= 90f)
 			{
 				SingletonCustom<TutorialManager>.Instance.CallNextTutorial();
@@ -516,7 +516,7 @@ public class TutorialRacket : Racket
 		hitAreaData.hit =
 			Physics.BoxCast(
 				HitCheckColCenterPos - checkPoint.forward * CHECK_LENGTH,
-				hitAreaData.size,
+				hitAreaData.size * 0.5f,
 				checkPoint.forward,
 				out ballHitData,
 				transform.rotation,
