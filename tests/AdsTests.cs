@@ -1,4 +1,4 @@
-// Job 15: ads and rewards. The first scene's AdManager starts the ad SDKs; a rewarded video pays
+// Ads and rewards. The first scene's AdManager starts the ad SDKs; a rewarded video pays
 // its points, the bottom banner follows the screen, every eighth screen shows an interstitial, the
 // native ad before a match stands in for the banner, the house ads and the recommend-app button
 // open their store pages, and Tapjoy currency is added to the points.

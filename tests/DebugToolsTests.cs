@@ -1,4 +1,4 @@
-// Job 20: the debug switches and texts work when debug is on, and stay out otherwise.
+// The debug switches and texts work when debug is on, and stay out otherwise.
 using UnityEngine;
 using Xunit;
 

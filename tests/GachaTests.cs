@@ -1,4 +1,4 @@
-// Job 10: the gacha. A draw costs points (too few: the dialog offering points), a racket comes out
+// The gacha. A draw costs points (too few: the dialog offering points), a racket comes out
 // by the rarity table and is owned and saved; retry; screenshot and share of the result.
 using System.Collections.Generic;
 using System.Linq;

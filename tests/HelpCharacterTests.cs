@@ -1,4 +1,4 @@
-// Jobs 17–19: help, tips and hints; the supporter character; the review request and the quit dialog.
+// Help, tips and hints; the supporter character; the review request and the quit dialog.
 using UnityEngine;
 using Xunit;
 

@@ -1,4 +1,4 @@
-// Job 14: the login bonus. The title opens the bonus dialog at its start; the first start of a day
+// The login bonus. The title opens the bonus dialog at its start; the first start of a day
 // by the server clock stamps the day and grants that day's points (the list restarts with the
 // month); the video button doubles them.
 using System;

@@ -1,4 +1,4 @@
-// Job 6: the match. The first scene runs into the title, SceneManager loads the match scene (built
+// The match. The first scene runs into the title, SceneManager loads the match scene (built
 // here as its prefab would hold it), and the test does the engine's part: touches, the ball's flight
 // (where the physics would put it) and the collision messages the physics would send.
 using System.Linq;

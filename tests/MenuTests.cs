@@ -1,4 +1,4 @@
-// Jobs 2–5: the title menu, single play progression, racket select and the multi play setup.
+// The title menu, single play progression, racket select and the multi play setup.
 using UnityEngine;
 using Xunit;
 

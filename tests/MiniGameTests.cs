@@ -1,4 +1,4 @@
-// Job 11: the mini game. The ball is tossed until the player hits it, the targets it hits count,
+// The mini game. The ball is tossed until the player hits it, the targets it hits count,
 // and the result adds their points (at least the minimum) to the saved points.
 using System;
 using System.Linq;

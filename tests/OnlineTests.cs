@@ -1,4 +1,4 @@
-// Job 13: online. The online scene (as its scene file holds it) is loaded by SceneManager from the
+// Online. The online scene (as its scene file holds it) is loaded by SceneManager from the
 // title; sign-up and profile, rankings, achievements and rewards, a battle against a rival's saved
 // data and its result, and the dialogs when the server cannot be reached.
 using System;

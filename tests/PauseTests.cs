@@ -1,4 +1,4 @@
-// Job 7: the pause screen of the match (built in MatchScene, tests/MatchTests.cs): it stops and
+// The pause screen of the match (built in MatchScene, tests/MatchTests.cs): it stops and
 // resumes the match; its buttons leave, interrupt (the suspend data that the title resumes later),
 // and save the sound and supporter choices.
 using UnityEngine;

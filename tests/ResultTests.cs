@@ -1,4 +1,4 @@
-// Job 8: the result of a single-play run and the points. A lost area ends the run: the points of
+// The result of a single-play run and the points. A lost area ends the run: the points of
 // the areas played go into the saved points, the area record is kept, and the point-get dialog
 // (in the first scene) pays its video bonus. The match scene is built in tests/MatchTests.cs.
 using UnityEngine;

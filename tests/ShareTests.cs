@@ -1,4 +1,4 @@
-// Job 16: share. The title's Twitter and LINE buttons post the game's share text with its store
+// Share. The title's Twitter and LINE buttons post the game's share text with its store
 // URL (a result's line goes before the URL); the thumbnail shot captures the game view with the
 // listed objects hidden for the shot, named after the area or desk being played.
 using System;

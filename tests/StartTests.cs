@@ -1,4 +1,4 @@
-// Job 1: the start. The first scene's root (as the example builds it) fades into the title; a scene
+// The start. The first scene's root (as the example builds it) fades into the title; a scene
 // change fades out, puts the old scene away and loads the next; the back key closes the top layer.
 using UnityEngine;
 using Xunit;

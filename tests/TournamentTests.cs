@@ -1,4 +1,4 @@
-// Job 12: event select and the tournament. Rivals come from the server, the bracket is seeded once
+// Event select and the tournament. Rivals come from the server, the bracket is seeded once
 // a stage and saved, the other matches are simulated, wins and losses get their rewards, and the
 // server clock moves the tournament to its next day and stage.
 using System;

@@ -1,4 +1,4 @@
-// Job 9: the tutorial. Its scene (built here as its prefab would hold it, beside the match scene of
+// The tutorial. Its scene (built here as its prefab would hold it, beside the match scene of
 // tests/MatchTests.cs that it hands on to) talks the player through moving, serving, the power
 // shot and the super shot; each practice goes on only when it succeeds, and the end is saved.
 using System.Linq;
