@@ -156,6 +156,18 @@ public class OnlineTests : SceneTest {
     PlayerPrefs.SetInt("DEFINE_SIGN_UP", 1);
   }
 
+  // The signed-up player's own profile, opened from the online main (the help closed on both).
+  Scene_Online OpenOwnProfile(string id) {
+    SignedUpAs(id);
+    OpenOnline();
+    var online = Find<Scene_Online>();
+    online.helpDialog.ClickHide();
+    Call(Find<OnlineMain>(), "ClickProfile");
+    Step(60);
+    online.helpDialog.ClickHide();
+    return online;
+  }
+
   static NCMBObject Fetch(string className, string id) {
     var o = new NCMBObject(className) { ObjectId = id };
     o.FetchAsync(null);
@@ -330,16 +342,10 @@ public class OnlineTests : SceneTest {
   [Fact]
   public void AnEditedProfileIsSavedOpensItsTitleAndLocksItsIconFieldsForAWeek() {
     string me = SaveUser("わたし", 12, 0);
-    SignedUpAs(me);
-    OpenOnline();
-    var online = Find<Scene_Online>();
-    online.helpDialog.ClickHide();
-    Call(Find<OnlineMain>(), "ClickProfile");
-    Step(60);
+    var online = OpenOwnProfile(me);
     var profile = Find<OnlineProfile>();
     var user = Find<OnlineProfileUser>();
     Assert.True(profile.GetEditOkFlg());
-    online.helpDialog.ClickHide();
 
     user.ShowList((int)OnlineProfileList.LIST_TYPE.CLUB);
     Find<OnlineProfileList>().ClickList(3);
@@ -376,13 +382,7 @@ public class OnlineTests : SceneTest {
   public void DeletingTheProfileRemovesThePlayerFromTheServerAndStartsOverAsANewPlayer() {
     string other = SaveUser("ほか", 26, 3);
     string me = SaveUser("わたし", 12, 9);
-    SignedUpAs(me);
-    OpenOnline();
-    var online = Find<Scene_Online>();
-    online.helpDialog.ClickHide();
-    Call(Find<OnlineMain>(), "ClickProfile");
-    Step(60);
-    online.helpDialog.ClickHide();
+    var online = OpenOwnProfile(me);
     var profile = Find<OnlineProfile>();
     Call(profile, "ClickDelete");
     Step(10);
